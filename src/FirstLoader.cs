@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using SevenZip;
+
+public class FirstLoader : MonoBehaviour
+{
+    private static FirstLoader instance;
+    private Action inited_handler;
+    private WWW loaded_file;
+    private bool load_finished;
+
+    public static FirstLoader Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new GameObject("FirstLoader").AddComponent<FirstLoader>();
+            }
+            return instance;
+        }
+    }
+   
+
+    public void Startload(Action handler)
+    {
+        inited_handler = handler;
+        IOManager.Instance.ReadFileFromStreamingAssetsPath("init.7z", GetZipFileFinish);
+    }
+
+    void RunInBackground()
+    {
+        //解压文件
+        Stream ms = new MemoryStream(loaded_file.bytes);
+        SevenZipHelper.UnzipMemory(ms, Application.persistentDataPath);
+        load_finished = true;
+    }
+
+    private void GetZipFileFinish(WWW param)
+    {
+        loaded_file = param;
+        StartCoroutine(Load()); //协程
+     
+    }
+
+    IEnumerator Load()
+    {
+        //在后台线程解压
+        Thread th = new Thread(new ThreadStart(RunInBackground));
+        th.Start();
+
+        while (!load_finished)
+        {
+            yield return null;
+        }
+
+        inited_handler();
+
+        Destroy(FirstLoader.instance.gameObject, 0);
+        FirstLoader.instance = null;
+    }
+}

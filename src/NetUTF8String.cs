@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class NetUTF8String
+{
+    public string data = string.Empty;
+
+    public NetUTF8String(string str)
+    {
+        data = str;
+    }
+}
