@@ -198,12 +198,13 @@ namespace NetFrameWork
             {
                 if (m_ClientSocket != null)
                 {
-                    if (m_ClientSocket.Connected == true)
+                    Socket socket = m_ClientSocket;
+                    m_ClientSocket = null;
+                    if (socket.Connected == true)
                     {
-                        m_ClientSocket.Close();
+                        socket.Close();
                     }
 
-                    m_ClientSocket = null;
                     m_IsSendFirstPacket = false;
 
                     m_NetState = ENetConnectState.None;
@@ -217,6 +218,8 @@ namespace NetFrameWork
 
         public void StartConnect()
         {
+            if (m_ipAddress == null) // the name did not resolve: keep the DnsError event
+                return;
             ClearNetEvent();
             CloseConnect();
             CheckNetState();
@@ -314,6 +317,8 @@ namespace NetFrameWork
 
         private void ReceiveDatas(IAsyncResult result)
         {
+            if (result.AsyncState != m_ClientSocket) // a socket since closed
+                return;
             if (m_ClientSocket == null || m_ClientSocket.Poll(50, SelectMode.SelectRead) && !m_ClientSocket.Connected)
             {
                 NetGlobal.Log("NetConnect ReceiveDatas connection is error down");
@@ -345,7 +350,8 @@ namespace NetFrameWork
                     throw new SocketException();
                 }
 
-                m_ClientSocket.BeginReceive(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length, SocketFlags.None, ReceiveDatas, m_ClientSocket);
+                if (m_ClientSocket != null) // closed by a failed handshake
+                    m_ClientSocket.BeginReceive(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length, SocketFlags.None, ReceiveDatas, m_ClientSocket);
             }
             catch (SocketException ex)
             {

@@ -113,7 +113,7 @@ namespace NetFrameWork
                 {
                     m_Encoder.Encode(m_StreamBuffers, packSize);
                 }
-                bool bRet = m_RingBuffer.WritePack(m_StreamBuffers, packSize);
+                bool bRet = m_Waits.Count == 0 && m_RingBuffer.WritePack(m_StreamBuffers, packSize);
                 if (!bRet)
                 {
                     AddWaitPacket(m_StreamBuffers, packSize);
@@ -177,7 +177,7 @@ namespace NetFrameWork
             while (m_Waits.Count > 0)
             {
                 stWaitData stWait = m_Waits[0];
-                if (!m_RingBuffer.WritePack(stWait.PackDatas, stWait.wPacketSize))
+                if (!m_RingBuffer.Write(stWait.PackDatas, stWait.wPacketSize))
                 {
                     break;
                 }
@@ -199,7 +199,7 @@ namespace NetFrameWork
         {
             lock (m_RingBufferlocker)
             {
-                if (m_RingBuffer.DataSize <= c_iPackHeaderSize)
+                if (m_RingBuffer.DataSize < c_iPackHeaderSize)
                 {
                     return null;
                 }
@@ -232,7 +232,7 @@ namespace NetFrameWork
         {
             lock (m_RingBufferlocker)
             {
-                if (m_RingBuffer.FreeSize < iDataSize)
+                if (m_RingBuffer.FreeSize < iDataSize || m_Waits.Count > 0)
                 {
                     AddWaitPacket(pData, iDataSize);
                 }
