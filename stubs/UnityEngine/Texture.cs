@@ -43,6 +43,7 @@ namespace UnityEngine
 
     public Color GetPixel(int x, int y)
     {
+      if (width == 0 || height == 0) return new Color(0f, 0f, 0f, 0f);
       x = Math.Clamp(x, 0, width - 1);
       y = Math.Clamp(y, 0, height - 1);
       int i = (y * width + x) * 4;
