@@ -62,7 +62,7 @@ namespace UnityEngine
       else Console.Error.WriteLine(type + ": " + condition);
       if (EngineHost.mainThread == null) EngineHost.mainThread = Thread.CurrentThread;
       if (Thread.CurrentThread == EngineHost.mainThread)
-        Application.RaiseLog(condition, stackTrace ?? new System.Diagnostics.StackTrace(2, true).ToString(), type);
+        Application.RaiseLog(condition, stackTrace ?? new System.Diagnostics.StackTrace(2, false).ToString(), type);
     }
   }
 

@@ -177,23 +177,26 @@ namespace UnityEngine
       return true;
     }
 
-    // Runs the coroutine to its next yield; a yielded IEnumerator runs nested until it ends.
+    // Runs the coroutine to its next yield; a yielded IEnumerator runs nested until it ends. When
+    // it ends, the coroutines that wait for it go on at once.
     static void Advance(Coroutine co)
     {
       co.frame = Time.frameCount;
       co.wait = null;
       while (!co.done) {
-        if (co.stack.Count == 0 || co.owner.m_destroyed) { co.done = true; return; }
+        if (co.stack.Count == 0 || co.owner.m_destroyed) { co.done = true; break; }
         IEnumerator e = co.stack.Peek();
         bool more;
         try { more = e.MoveNext(); }
-        catch (Exception ex) { Debug.LogException(ex); co.done = true; return; }
+        catch (Exception ex) { Debug.LogException(ex); co.done = true; break; }
         if (!more) { co.stack.Pop(); continue; }
         object y = e.Current;
         if (y is IEnumerator && !(y is CustomYieldInstruction)) { co.stack.Push((IEnumerator)y); continue; }
         co.wait = y;
         return;
       }
+      foreach (Coroutine other in s_coroutines.ToArray())
+        if (other.wait == co && !other.done && !other.owner.m_destroyed) Advance(other);
     }
   }
 }

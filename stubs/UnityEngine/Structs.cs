@@ -5,7 +5,6 @@ namespace UnityEngine
   {
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
-    public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
   }
 
   public struct Vector2Int
@@ -13,28 +12,24 @@ namespace UnityEngine
     public int x { get; set; }
     public int y { get; set; }
     public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-    public override string ToString() { return string.Format("({0}, {1})", x, y); }
   }
 
   public struct Vector3
   {
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
   }
 
   public struct Vector4
   {
     public float x, y, z, w;
     public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-    public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
   }
 
   public struct Quaternion
   {
     public float x, y, z, w;
     public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-    public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
   }
 
   public struct Color
@@ -42,14 +37,12 @@ namespace UnityEngine
     public float r, g, b, a;
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-    public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
   }
 
   public struct Color32
   {
     public byte r, g, b, a;
     public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-    public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
   }
 
   /// Position and size; setting an edge moves that edge only, keeping the opposite one.
@@ -65,6 +58,5 @@ namespace UnityEngine
     public float yMin { get { return y; } set { float max = yMax; y = value; height = max - value; } }
     public float xMax { get { return x + width; } set { width = value - x; } }
     public float yMax { get { return y + height; } set { height = value - y; } }
-    public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
   }
 }
