@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using mDownLoad;
 
 // 异步图片
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]

@@ -239,7 +239,7 @@ public class RecordMgr
   private static byte[] deCompressBytes(byte[] sourceByte)
   {
     System.IO.MemoryStream input = new System.IO.MemoryStream(sourceByte);
-    return deCompressStream(input);
+    return deCompressStream(new System.IO.MemoryStream(deCompressStream(input)));
   }
 
   // 这是7zip压缩算法

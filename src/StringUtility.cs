@@ -175,10 +175,10 @@ public class StringUtility
         // space gives false.
         if (ipos + 4 == iEnd)
         {
-            if (p[ipos] == 't' || p[ipos] == 'T' ||
-                p[ipos + 1] == 'r' || p[ipos + 1] == 'R' ||
-                p[ipos + 2] == 'u' || p[ipos + 2] == 'U' ||
-                p[ipos + 3] == 'e' || p[ipos + 3] == 'E')
+            if ((p[ipos] == 't' || p[ipos] == 'T') &&
+                (p[ipos + 1] == 'r' || p[ipos + 1] == 'R') &&
+                (p[ipos + 2] == 'u' || p[ipos + 2] == 'U') &&
+                (p[ipos + 3] == 'e' || p[ipos + 3] == 'E'))
             {
                 return true;
             }

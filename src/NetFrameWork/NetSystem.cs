@@ -145,7 +145,7 @@ namespace NetFrameWork
             }
             else
             {
-                m_NetConnect.AddNetEvent(ENetConnectState.ConnectHandshakeOK);
+                m_NetConnect.AddNetEvent((int)ENetConnectState.ConnectHandshakeOK);
             }
             return 0;
         }

@@ -4,7 +4,6 @@ using LuaAPI = XLua.LuaDLL.Lua;
 using NetFrameWork;
 using UnityEngine;
 using System.Net.Security;
-using Common;
 
 namespace XLua.CSObjectWrap
 {
@@ -220,9 +219,9 @@ namespace XLua.CSObjectWrap
             
             try {
                 
-				// Slot 2 must be a C# object implementing Common.ISerializer, pushed earlier from
+				// Slot 2 must be a C# object implementing ISerializer, pushed earlier from
 				// C#. Lua tables cannot be passed in its place.
-				Common.ISerializer _serializer = (Common.ISerializer)translator.GetObject(L, 2, typeof(Common.ISerializer));
+				ISerializer _serializer = (ISerializer)translator.GetObject(L, 2, typeof(ISerializer));
 			    
 			    gen_to_be_invoked.OnReceiveData( _serializer );
 
