@@ -122,6 +122,11 @@ namespace NetFrameWork
             LogSystem.Instance.AssertLog(assert, info, NET_NAME);
         }
 
+        public static void AssertLogWarning(string info)
+        {
+            Debug.LogWarning(info);
+        }
+
         public static void LogError(string info)
         {
             LogSystem.Instance.LogError(info, NET_NAME);

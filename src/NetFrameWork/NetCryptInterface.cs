@@ -1,0 +1,22 @@
+namespace NetFrameWork
+{
+    // 加密接口
+    public interface ICryptEncoder
+    {
+        bool SetPublicKey(byte[] key, int iLength);
+        float GetMaxMulti();
+        bool CanUseSameBuff();
+        int Encode(byte[] pBuff, int nLen);
+        int Encode(byte[] pDes, int nDesLen, byte[] pSrc, int nSrcLen);
+    }
+
+    // 解密接口
+    public interface ICryptDecoder
+    {
+        int GetPublicKey(byte[] bBuffer);
+        float GetMaxMulti();
+        bool CanUseSameBuff();
+        int Decode(byte[] pBuff, int nLen);
+        int Decode(byte[] pDes, int nDesLen, byte[] pSrc, int nSrcLen);
+    }
+}
