@@ -33,10 +33,10 @@ public class CaptureTexture : MonoBehaviour
         if (s_IsRun)
             return;
         s_IsRun = true;
-        StartCoroutine(Capture(oriRect, saveFlodName + "/" + captureName + "." + siveFormat, overlay, overlayRect));
+        StartCoroutine(Capture(oriRect, saveFlodName + "/" + captureName + "." + siveFormat, siveFormat.ToLower() == "jpg", overlay, overlayRect));
     }
 
-    IEnumerator Capture(Rect oriRect, string fileName, Texture2D overlay, Rect overlayRect)
+    IEnumerator Capture(Rect oriRect, string fileName, bool isJpg, Texture2D overlay, Rect overlayRect)
     {
         // 一帧渲染完后才能读像素
         yield return new WaitForEndOfFrame();
@@ -58,7 +58,7 @@ public class CaptureTexture : MonoBehaviour
         texture.Apply();
 
         FileTool.CreateDirectory(fileName);
-        File.WriteAllBytes(fileName, texture.EncodeToPNG());
+        File.WriteAllBytes(fileName, isJpg ? texture.EncodeToJPG() : texture.EncodeToPNG());
         Destroy(texture);
         s_IsRun = false;
     }

@@ -42,7 +42,7 @@ public class SerializerTests
     byte[] bytes = Write(all);
 
     b = 0; sh = 0; us = 0; i = 0; ui = 0; l = 0; ul = 0; f = 0; d = 0; bo = false; c = ' ';
-    s1 = s2 = s3 = u8 = null; clr = new Color32(); v3 = Vector3.zero; rc = new Rect(); ri = RectInt.zero; st = ENetConnectState.None;
+    s1 = s2 = s3 = u8 = null; clr = new Color32(); v3 = new Vector3(); rc = new Rect(); ri = RectInt.zero; st = ENetConnectState.None;
     ia = null; fa = null; va = null; items = null;
     ISerializer r = Reader(bytes);
     Assert.True(r.IsReader());
