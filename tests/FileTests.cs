@@ -85,7 +85,7 @@ public class FileTests : IDisposable
   }
 
   // version.txt and File/Android/file.txt, made by 7z
-  const string Init7z = "N3q8ryccAARkKSedjgAAAAAAAAAiAAAAAAAAABj/RC8BAAZtYWlufHg3AAAAgTMHrg/Oha6S96Bt85fwn+Bzo/TAs1CZRKAJreQxY06cNpFAlWT6FnqUGZJ9fDHzEPyWQHxuyI4t8e59nwW/vkOK7N9bIPCkxES+8Lkrx2h6tA6XfH2Q6XcU2j4dCaNbSusMyeXTWmKzvrKC1BsB78A/erofCDaPQAfbmpNRYAAAFwYLAQmAgwAHCwEAASMDAQEFXQAQAAAMgNYKAWm+1WoAAA==";
+  internal const string Init7z = "N3q8ryccAARkKSedjgAAAAAAAAAiAAAAAAAAABj/RC8BAAZtYWlufHg3AAAAgTMHrg/Oha6S96Bt85fwn+Bzo/TAs1CZRKAJreQxY06cNpFAlWT6FnqUGZJ9fDHzEPyWQHxuyI4t8e59nwW/vkOK7N9bIPCkxES+8Lkrx2h6tA6XfH2Q6XcU2j4dCaNbSusMyeXTWmKzvrKC1BsB78A/erofCDaPQAfbmpNRYAAAFwYLAQmAgwAHCwEAASMDAQEFXQAQAAAMgNYKAWm+1WoAAA==";
 
   [Fact]
   public void SevenZipUnpacksArchiveAndLzmaFiles()
