@@ -313,6 +313,12 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
 
     public bool Assignable(IntPtr L, int index, Type type)
     {
+      return Assignable(L, index, type, false);
+    }
+
+    // Strict: integers only to integral types, other numbers only to floating types, no string to char.
+    bool Assignable(IntPtr L, int index, Type type, bool strict)
+    {
       if (type.IsByRef) type = type.GetElementType();
       if (type == typeof(object)) return true;
       Type t = Nullable.GetUnderlyingType(type) ?? type;
@@ -324,9 +330,10 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
           return t == typeof(bool);
         case LuaTypes.LUA_TNUMBER:
           TypeCode tc = Type.GetTypeCode(t);
+          if (strict) return Lua.lua_isinteger(L, index) != 0 ? t.IsEnum || tc >= TypeCode.SByte && tc <= TypeCode.UInt64 : tc >= TypeCode.Single && tc <= TypeCode.Decimal;
           return t.IsEnum || (t.IsPrimitive && tc >= TypeCode.Char && tc <= TypeCode.Double) || t == typeof(decimal);
         case LuaTypes.LUA_TSTRING:
-          return t == typeof(string) || t == typeof(byte[]) || t == typeof(char);
+          return t == typeof(string) || t == typeof(byte[]) || t == typeof(char) && !strict;
         case LuaTypes.LUA_TTABLE:
           return t.IsAssignableFrom(typeof(LuaTable));
         case LuaTypes.LUA_TFUNCTION:
@@ -702,15 +709,26 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
     LuaDLL.lua_CSFunction Caller(IEnumerable<MethodBase> methods, int start, string name)
     {
       MethodBase[] ms = methods.OrderBy(m => m.GetParameters().Length)
-        .ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))).ToArray();
+        .ThenBy(m => m.GetParameters().Sum(p => Rank(p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType))).ToArray();
       ParameterInfo[][] ps = ms.Select(m => m.GetParameters()).ToArray();
       return L => {
         int top = Lua.lua_gettop(L);
-        for (int i = 0; i < ms.Length; i++) {
-          if (Match(L, ps[i], start, top)) return Invoke(L, ms[i], ps[i], start, top);
+        for (int pass = 0; pass < 2; pass++) {
+          for (int i = 0; i < ms.Length; i++) {
+            if (Match(L, ps[i], start, top, pass == 0)) return Invoke(L, ms[i], ps[i], start, top);
+          }
         }
         return Lua.luaL_error(L, "invalid arguments to " + name);
       };
+    }
+
+    // Among overloads of one length: int, double, string, bool and classes first, object last.
+    static int Rank(Type t)
+    {
+      if (t == typeof(object)) return 5;
+      if (t == typeof(char)) return 4;
+      if (t == typeof(long) || t == typeof(float)) return 1;
+      return t.IsPrimitive && t != typeof(int) && t != typeof(double) && t != typeof(bool) ? 3 : 0;
     }
 
     static bool IsParams(ParameterInfo[] ps, int i)
@@ -718,21 +736,21 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
       return i == ps.Length - 1 && ps[i].ParameterType.IsArray && ps[i].IsDefined(typeof(ParamArrayAttribute), false);
     }
 
-    bool Match(IntPtr L, ParameterInfo[] ps, int start, int top)
+    bool Match(IntPtr L, ParameterInfo[] ps, int start, int top, bool strict)
     {
       int j = start;
       for (int i = 0; i < ps.Length; i++) {
         if (ps[i].IsOut && ps[i].ParameterType.IsByRef) continue;
         if (IsParams(ps, i)) {
           Type et = ps[i].ParameterType.GetElementType();
-          for (; j <= top; j++) if (!Assignable(L, j, et)) return false;
+          for (; j <= top; j++) if (!Assignable(L, j, et, strict)) return false;
           return true;
         }
         if (j > top) {
           if (ps[i].IsOptional) continue;
           return false;
         }
-        if (!Assignable(L, j++, ps[i].ParameterType)) return false;
+        if (!Assignable(L, j++, ps[i].ParameterType, strict)) return false;
       }
       return j > top;
     }
