@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// The boot through Init (gaps §5), and the rules it rests on: first run against a later run, log
+// rotation, a missing main bundle.
+[Collection("engine")]
+public class BootTests : IDisposable
+{
+  const string MainLua = @"
+local n = 0
+function __require(name) CS.UnityEngine.Debug.Log('config ' .. require(name).name) end
+function start() CS.UnityEngine.Debug.Log('start'); CS.LuaManager.Instance:LoadConfig() end
+function update() n = n + 1; CS.UnityEngine.Debug.Log('update ' .. n) end
+function lateUpdate() CS.UnityEngine.Debug.Log('lateUpdate ' .. n); if n == 3 then CS.UnityEngine.Application.Quit() end end
+function onevent(name, v) CS.UnityEngine.Debug.Log('onevent ' .. name .. ' ' .. tostring(v)) end
+function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
+";
+
+  readonly string data = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+  readonly List<string> logs = new List<string>();
+
+  public BootTests()
+  {
+    EngineHost.Reset();
+    LuaManager.s_luaEvent = null;
+    if (LuaManager.luaenv != null) LuaManager.Instance.Release();
+    typeof(LuaManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    ((IDictionary)typeof(AssetBundleMgr).GetField("loadedAssetBundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+    Application.persistentDataPath = Path.Combine(data, "persistent");
+    Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
+    Directory.CreateDirectory(Application.persistentDataPath);
+    Directory.CreateDirectory(Application.streamingAssetsPath);
+    Application.logMessageReceived += OnLog;
+  }
+
+  public void Dispose()
+  {
+    Application.logMessageReceived -= OnLog;
+    Directory.Delete(data, true);
+  }
+
+  void OnLog(string text, string stack, LogType type)
+  {
+    logs.Add(type == LogType.Log ? text : type + " " + text);
+  }
+
+  static byte[] Bundle(string entry, string text)
+  {
+    MemoryStream ms = new MemoryStream();
+    using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) {
+      using (StreamWriter w = new StreamWriter(zip.CreateEntry(entry).Open())) w.Write(text);
+    }
+    return ms.ToArray();
+  }
+
+  // The content of init.7z, laid in a folder: version files and File/Android.
+  static void Lay(string folder, bool withMain = true)
+  {
+    string files = Path.Combine(folder, "File", "Android");
+    Directory.CreateDirectory(Path.Combine(files, "main", "lua"));
+    File.WriteAllText(Path.Combine(folder, "version.txt"), "1");
+    File.WriteAllText(Path.Combine(folder, "version_origin.txt"), "1");
+    File.WriteAllText(Path.Combine(files, "file.txt"), "");
+    File.WriteAllBytes(Path.Combine(files, "Android"), Bundle("assetbundlemanifest", "main/lua/main.u3d\nmain/lua/config.u3d\n"));
+    File.WriteAllBytes(Path.Combine(files, "module_dependency.u3d"), Bundle("module_dependency.txt", "main: main\n"));
+    File.WriteAllBytes(Path.Combine(files, "main", "lua", "config.u3d"), Bundle("config.lua", "return { name = 'sample' }"));
+    if (withMain) File.WriteAllBytes(Path.Combine(files, "main", "lua", "main.u3d"), Bundle("main.lua", MainLua));
+  }
+
+  // Packs the content into StreamingAssets/init.7z with the 7z command; false when 7z is missing.
+  bool Pack()
+  {
+    string content = Path.Combine(data, "content");
+    Lay(content);
+    try {
+      Process p = Process.Start(new ProcessStartInfo("7z", "a -bd \"" + Path.Combine(Application.streamingAssetsPath, "init.7z") + "\" .") {
+        WorkingDirectory = content, RedirectStandardOutput = true
+      });
+      p.StandardOutput.ReadToEnd();
+      p.WaitForExit();
+      return p.ExitCode == 0;
+    } catch (System.ComponentModel.Win32Exception) {
+      return false;
+    }
+  }
+
+  static GameObject Scene()
+  {
+    GameObject camera = new GameObject("Main Camera");
+    camera.tag = "MainCamera";
+    camera.AddComponent<PlatformWork.MultiPlatform>();
+    GameObject canvas = new GameObject("Canvas");
+    canvas.tag = "Canvas";
+    new GameObject("Init").AddComponent<Init>();
+    return canvas;
+  }
+
+  [Fact]
+  public void BootRunsMainLuaFromTheBundles()
+  {
+    if (!Pack()) Lay(Application.persistentDataPath);
+    Scene();
+    EngineHost.Run(10);
+
+    Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "File", "Android", "main", "lua", "main.u3d")));
+    Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "owned_modules.txt")));
+    List<string> lua = logs.FindAll(l => l.StartsWith("start") || l.StartsWith("config") || l.StartsWith("update") || l.StartsWith("late") || l == "ondestroy");
+    Assert.Equal(new[] { "start", "config sample", "update 1", "lateUpdate 1", "update 2", "lateUpdate 2", "update 3", "lateUpdate 3", "ondestroy" }, lua);
+    Assert.Contains("DoInit", File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt")));
+  }
+
+  [Fact]
+  public void FirstRunUnpacksInit7zAndLaterRunsDoNot()
+  {
+    if (!Pack()) return; // needs the 7z command
+    bool called = false;
+    FileLocalMgr.Instance.Init(() => called = true);
+    for (int i = 0; i < 100 && !called; i++) { EngineHost.Step(); }
+    Assert.True(called);
+    string version = Path.Combine(Application.persistentDataPath, "version.txt");
+    Assert.Equal("1", File.ReadAllText(version));
+    Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "File", "Android", "Android")));
+
+    // A later run finds version.txt and calls back at once, unpacking nothing.
+    File.WriteAllText(version, "7");
+    called = false;
+    FileLocalMgr.Instance.Init(() => called = true);
+    Assert.True(called);
+    Assert.Equal("7", File.ReadAllText(version));
+  }
+
+  [Fact]
+  public void LaterRunMovesOldLogAndShowsLogo()
+  {
+    Lay(Application.persistentDataPath);
+    string folder = AssetBundleUtility.GetAssetBundleFolder();
+    Directory.CreateDirectory(folder + "/main/ui/login");
+    File.WriteAllBytes(folder + "/main/ui/login/logo.u3d", Bundle("logo.prefab", ""));
+    File.WriteAllText(Path.Combine(Application.persistentDataPath, "log.txt"), "old run\n");
+    File.WriteAllText(Path.Combine(Application.persistentDataPath, "log2.txt"), "older run\n");
+    GameObject canvas = Scene();
+    new GameObject("splash").transform.SetParent(canvas.transform, false);
+
+    EngineHost.Step();
+    EngineHost.Step();
+
+    Assert.Equal(1, canvas.transform.childCount);
+    Assert.Equal("logo", canvas.transform.GetChild(0).gameObject.name);
+    Assert.Equal("old run\n", File.ReadAllText(Path.Combine(Application.persistentDataPath, "log2.txt")));
+    string log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt"));
+    Assert.Matches(@"^\[\d\d-\d\d \d\d:\d\d:\d\d\]\[Log\] DoInit", log);
+  }
+
+  [Fact]
+  public void MissingMainBundleStopsTheBootWithAnError()
+  {
+    Lay(Application.persistentDataPath, false);
+    Scene();
+    EngineHost.Run(2);
+    Assert.DoesNotContain(logs, l => l.StartsWith("start"));
+    Assert.Contains(logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+  }
+}
