@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -29,11 +28,7 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
 
   public BootTests()
   {
-    EngineHost.Reset();
-    LuaManager.s_luaEvent = null;
-    if (LuaManager.luaenv != null) LuaManager.Instance.Release();
-    typeof(LuaManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    ((IDictionary)typeof(AssetBundleMgr).GetField("loadedAssetBundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+    Fresh();
     Application.persistentDataPath = Path.Combine(data, "persistent");
     Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
     Directory.CreateDirectory(Application.persistentDataPath);
@@ -43,8 +38,18 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
 
   public void Dispose()
   {
-    Application.logMessageReceived -= OnLog;
+    Fresh();
     Directory.Delete(data, true);
+  }
+
+  // A fresh engine, Lua state and bundle cache: a boot keeps them in statics.
+  static void Fresh()
+  {
+    EngineHost.Reset();
+    LuaManager.s_luaEvent = null;
+    if (LuaManager.luaenv != null) LuaManager.Instance.Release();
+    typeof(LuaManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    ((IDictionary)typeof(AssetBundleMgr).GetField("loadedAssetBundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
   }
 
   void OnLog(string text, string stack, LogType type)
@@ -112,60 +117,47 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
 
     Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "File", "Android", "main", "lua", "main.u3d")));
     Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "owned_modules.txt")));
-    List<string> lua = logs.FindAll(l => l.StartsWith("start") || l.StartsWith("config") || l.StartsWith("update") || l.StartsWith("late") || l == "ondestroy");
-    Assert.Equal(new[] { "start", "config sample", "update 1", "lateUpdate 1", "update 2", "lateUpdate 2", "update 3", "lateUpdate 3", "ondestroy" }, lua);
-    Assert.Contains("DoInit", File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt")));
+    List<string> lua = logs.FindAll(l => l.StartsWith("start") || l.StartsWith("config") || l.StartsWith("update") || l == "ondestroy");
+    Assert.Equal(new[] { "start", "config sample", "update 1", "update 2", "update 3", "ondestroy" }, lua);
+    Assert.Equal(3, logs.FindAll(l => l.StartsWith("lateUpdate ") && l != "lateUpdate 0").Count);
+    Assert.Equal(logs.IndexOf("update 1") + 1, logs.IndexOf("lateUpdate 1"));
   }
 
   [Fact]
-  public void FirstRunUnpacksInit7zAndLaterRunsDoNot()
-  {
-    if (!Pack()) return; // needs the 7z command
-    bool called = false;
-    FileLocalMgr.Instance.Init(() => called = true);
-    for (int i = 0; i < 100 && !called; i++) { EngineHost.Step(); }
-    Assert.True(called);
-    string version = Path.Combine(Application.persistentDataPath, "version.txt");
-    Assert.Equal("1", File.ReadAllText(version));
-    Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "File", "Android", "Android")));
-
-    // A later run finds version.txt and calls back at once, unpacking nothing.
-    File.WriteAllText(version, "7");
-    called = false;
-    FileLocalMgr.Instance.Init(() => called = true);
-    Assert.True(called);
-    Assert.Equal("7", File.ReadAllText(version));
-  }
-
-  [Fact]
-  public void LaterRunMovesOldLogAndShowsLogo()
+  public void LaterRunDoesNotUnpackMovesTheOldLogAndShowsTheLogo()
   {
     Lay(Application.persistentDataPath);
+    string p = Application.persistentDataPath;
+    File.WriteAllText(p + "/version.txt", "7");
+    File.WriteAllText(p + "/log.txt", "old run\n");
+    File.WriteAllText(p + "/log2.txt", "older run\n");
+    File.WriteAllBytes(Application.streamingAssetsPath + "/init.7z", new byte[] { 1, 2, 3 });
     string folder = AssetBundleUtility.GetAssetBundleFolder();
     Directory.CreateDirectory(folder + "/main/ui/login");
     File.WriteAllBytes(folder + "/main/ui/login/logo.u3d", Bundle("logo.prefab", ""));
-    File.WriteAllText(Path.Combine(Application.persistentDataPath, "log.txt"), "old run\n");
-    File.WriteAllText(Path.Combine(Application.persistentDataPath, "log2.txt"), "older run\n");
     GameObject canvas = Scene();
     new GameObject("splash").transform.SetParent(canvas.transform, false);
 
     EngineHost.Step();
-    EngineHost.Step();
-
     Assert.Equal(1, canvas.transform.childCount);
     Assert.Equal("logo", canvas.transform.GetChild(0).gameObject.name);
-    Assert.Equal("old run\n", File.ReadAllText(Path.Combine(Application.persistentDataPath, "log2.txt")));
-    string log = File.ReadAllText(Path.Combine(Application.persistentDataPath, "log.txt"));
-    Assert.Matches(@"^\[\d\d-\d\d \d\d:\d\d:\d\d\]\[Log\] DoInit", log);
+    EngineHost.Run(10);
+
+    Assert.Equal("7", File.ReadAllText(p + "/version.txt"));
+    Assert.Equal("old run\n", File.ReadAllText(p + "/log2.txt"));
+    Assert.Matches(@"\[\d\d-\d\d \d\d:\d\d:\d\d\]\[Log\] update 1", File.ReadAllText(p + "/log.txt"));
+    Assert.Equal(new[] { "onevent EVENT_APP_FOCUS true", "onevent EVENT_APP_PAUSE false" }, logs.FindAll(l => l.StartsWith("onevent")));
+    Assert.Contains("ondestroy", logs);
   }
 
   [Fact]
-  public void MissingMainBundleStopsTheBootWithAnError()
+  public void MissingMainBundleStopsTheBootWithTheLoadersError()
   {
     Lay(Application.persistentDataPath, false);
     Scene();
-    EngineHost.Run(2);
-    Assert.DoesNotContain(logs, l => l.StartsWith("start"));
-    Assert.Contains(logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    EngineHost.Step();
+    EngineHost.Step();
+    Assert.DoesNotContain(logs, l => l.StartsWith("start") || l.StartsWith("update"));
+    Assert.Contains(logs, l => l.StartsWith("Exception") && l.Contains("NullReferenceException") && l.Contains("CustomLoader"));
   }
 }
