@@ -41,7 +41,7 @@ namespace XLua
     {
       L = Lua.luaL_newstate();
       Lua.luaL_openlibs(L);
-      translator = new ObjectTranslator(this, L);
+      translator = new ObjectTranslator(this);
       ObjectTranslatorPool.Instance.Add(L, translator);
       translator.Boot(L);
       Lua.lua_rawgeti(L, Lua.LUA_REGISTRYINDEX, Lua.LUA_RIDX_GLOBALS);

@@ -123,14 +123,13 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
     readonly Dictionary<Type, int> classes = new Dictionary<Type, int>();
     readonly Dictionary<Type, Action<IntPtr>> delayWraps = new Dictionary<Type, Action<IntPtr>>();
     int wrapRef, finObjRef, finClsRef, getRef, setRef, tracebackRef, cacheRef, gcRef, tostringRef, eqRef;
-    LuaDLL.lua_CSFunction pendingCreator;
 
-    public ObjectTranslator(LuaEnv env, IntPtr L)
+    public ObjectTranslator(LuaEnv env)
     {
       this.env = env;
     }
 
-    internal unsafe void Boot(IntPtr L)
+    internal void Boot(IntPtr L)
     {
       byte[] chunk = System.Text.Encoding.UTF8.GetBytes(BootChunk);
       Lua.luaL_loadbufferx(L, chunk, (UIntPtr)chunk.Length, "=xlua", null);
