@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using UnityEngine;
+using XLua;
+using Xunit;
+
+[Collection("engine")]
+public class LuaTests : IDisposable
+{
+  readonly string dir = Path.Combine(Path.GetTempPath(), "luatests_" + Guid.NewGuid().ToString("N"));
+  readonly LuaEnv env;
+
+  public LuaTests()
+  {
+    EngineHost.Reset();
+    Directory.CreateDirectory(dir);
+    Application.persistentDataPath = dir;
+    Application.streamingAssetsPath = dir;
+    DESEncrypt.Init();
+    env = LuaManager.Instance.luaEnv;
+  }
+
+  public void Dispose()
+  {
+    EngineHost.Reset();
+    Config.Load();
+    Directory.Delete(dir, true);
+  }
+
+  // A bundle as the engine stand-in reads it: a ZIP of one entry, after DESEncrypt.
+  void WriteLuaBundle(string bundle, string entry, string code)
+  {
+    MemoryStream ms = new MemoryStream();
+    using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) {
+      using (Stream s = zip.CreateEntry(entry).Open()) s.Write(Encoding.UTF8.GetBytes(code));
+    }
+    string path = Path.Combine(AssetBundleUtility.GetAssetBundleFolder(), bundle);
+    Directory.CreateDirectory(Path.GetDirectoryName(path));
+    File.WriteAllBytes(path, DESEncrypt.DesEncrypt(ms.ToArray()));
+  }
+
+  void Run(string chunk)
+  {
+    env.DoString(chunk.Replace("$DIR", dir.Replace("\\", "/")), "test");
+  }
+
+  [Fact]
+  public void ScriptRequiredFromABundleReachesCSharpAndGetsEvents()
+  {
+    WriteLuaBundle("main/lua/luatest.u3d", "luatest.lua", @"
+      local M = {}
+      function M.start()
+        CS.Config.SetValue('lua.k', 'v')
+        local go = CS.UnityEngine.GameObject('x')
+        go:AddComponent(typeof(CS.TableViewItem)).Index = 3
+        local s1 = CS.StringUtility.Substring('ab,cd', 0, 2)
+        local s2, nextPos = CS.StringUtility.Substring('ab,cd', 0, 5, ',', 0)
+        CS.Config.SetValue('lua.result', table.concat({ CS.Config.GetValue('lua.k'), go.name,
+          go:GetComponent(typeof(CS.TableViewItem)).Index, s1, s2, nextPos,
+          CS.NetFrameWork.ENetConnectState.ConnectOK, tostring(CS.NetInterface.Instance ~= nil),
+          CS.DownLoadItemManager.TimeOut }, ' '))
+      end
+      function M.onevent(name, arg) CS.Config.SetValue('lua.event', name .. ' ' .. tostring(arg)) end
+      return M");
+    // As Init joins LuaManager: a script env over the globals, main required into it, functions read back.
+    LuaTable scriptEnv = env.NewTable();
+    LuaTable meta = env.NewTable();
+    meta.Set("__index", env.Global);
+    scriptEnv.SetMetaTable(meta);
+    meta.Dispose();
+    env.DoString("local m = require 'main/lua/luatest' start, onevent = m.start, m.onevent", "MainEntry", scriptEnv);
+    scriptEnv.Get<Action>("start")();
+    LuaManager.s_luaEvent = scriptEnv.Get<LuaFunction>("onevent");
+    LuaManager.SendEventToLua("EVENT_APP_FOCUS", true);
+    LuaManager.s_luaEvent = null;
+    scriptEnv.Dispose();
+
+    Assert.Equal("v x 3 ab ab 3 1 true 20", Config.GetValue("lua.result"));
+    Assert.Equal("EVENT_APP_FOCUS true", Config.GetValue("lua.event"));
+  }
+
+  [Fact]
+  public void WrappersBindTheirTypesForLua()
+  {
+    Run(@"
+      local ABM = CS.AssetBundleMgr
+      ABM.CurrentModule = 'other'
+      assert(ABM.CurrentModule == 'other' and ABM.HasModule('main'))
+      ABM.CurrentModule = ABM.DefaultModule
+
+      local go = CS.UnityEngine.GameObject('net')
+      local net = go:AddComponent(typeof(CS.NetFrameWork.NetSystem))
+      CS.NetFrameWork.NetSystem.Instance = net
+      assert(CS.NetFrameWork.NetSystem.Instance == net and net.gameObject == go)
+      assert(CS.NetFrameWork.NetSystem.c_MaxPacketSize == 65535)
+      assert(not pcall(function() return net.OnDisable end))
+      local got
+      net:SetReceiveData(function(sr) got = { sr:Length(), sr:Serialize(0) } end)
+      net:RecieveLocalData('\0\0\0\0\7\0\0\0')
+      assert(got[1] == 8 and got[2] == 7)
+      local states = {}
+      net:SetNetStateEvent(function(s) states[#states + 1] = s end)
+      net:OnNetStateEvent(CS.NetFrameWork.ENetConnectState.ConnectError)
+      assert(states[1] == CS.NetFrameWork.ENetConnectState.ConnectError)
+
+      local pb = go:AddComponent(typeof(CS.PointerButton))
+      local downs = 0
+      pb:AddPointerDownListener(function() downs = downs + 1 end)
+      pb:OnPointerDown(nil)
+      pb.IsValid = false
+      pb:OnPointerDown(nil)
+      assert(downs == 1 and pb.IsValid == false)
+      pb.IsValid = true
+      pb:RemovePointerDownAllListeners()
+      pb:OnPointerDown(nil)
+      assert(downs == 1)
+
+      local arm = CS.DragonBones.Armature()
+      arm.flipX = true
+      arm.cacheFrameRate = 24
+      local bone = CS.DragonBones.Bone()
+      bone.name = 'head'
+      arm:GetBones():Add(bone)
+      assert(arm.flipX and arm.cacheFrameRate == 24 and arm:GetBone('head') == bone and arm:GetBone('tail') == nil)
+
+      assert(CS.CaptureTexture.Instance == CS.CaptureTexture.Instance and not CS.CaptureTexture.IsRun)
+      assert(not pcall(function() CS.CaptureTexture.IsRun = true end))
+      CS.CaptureTexture.Instance:TextureTwoTransToOne(CS.UnityEngine.Rect(0, 0, 4, 4), 'shot', 'png', '$DIR',
+        nil, CS.UnityEngine.Rect(0, 0, 1, 1), '')
+      assert(CS.CaptureTexture.IsRun)
+      assert(CS.CaptureMgr.SaveTextureToPNG(CS.UnityEngine.Texture2D(2, 2), '$DIR/t.png'))
+      CS.NetFrameWork.NetSystem.Instance = nil");
+    for (int i = 0; i < 3; i++) EngineHost.Step();
+    Assert.True(File.Exists(Path.Combine(dir, "shot.png")));
+    Assert.True(File.Exists(Path.Combine(dir, "t.png")));
+    Assert.False(CaptureTexture.IsRun);
+  }
+
+  [Fact]
+  public void CSharpExceptionsAndBadCallsAreLuaErrorsThatPcallCatches()
+  {
+    Run(@"
+      local net = CS.UnityEngine.GameObject('net'):AddComponent(typeof(CS.NetFrameWork.NetSystem))
+      for i = 1, 1000 do
+        local ok, e = pcall(net.Connect, net, '127.0.0.1', 1, false)
+        assert(not ok and e:find('c# exception', 1, true), e)
+      end
+      local ok, e = pcall(CS.StringUtility.Substring, nil, 0, 1)
+      assert(not ok and e:find('c# exception', 1, true))
+      ok, e = pcall(CS.StringUtility.Substring, 'ab')
+      assert(not ok and e:find('invalid arguments', 1, true))
+      ok, e = pcall(CS.DragonBones.Armature, 1)
+      assert(not ok and e:find('invalid arguments to DragonBones.Armature constructor', 1, true))
+      assert(not pcall(function() return net.NoSuchMember end))
+      net:SetReceiveData(function() error('bad packet') end)
+      ok, e = pcall(net.RecieveLocalData, net, '\0\0\0\0')
+      assert(not ok and e:find('bad packet', 1, true))");
+    LuaException ex = Assert.Throws<LuaException>(() => env.DoString("error('from chunk')"));
+    Assert.Contains("from chunk", ex.Message);
+    LuaFunction f = (LuaFunction)env.DoString("return function() error('from function') end")[0];
+    Assert.Contains("from function", Assert.Throws<LuaException>(() => f.Call()).Message);
+    f.Dispose();
+  }
+}
