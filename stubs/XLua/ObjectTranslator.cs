@@ -48,8 +48,8 @@ namespace XLua
     // Arguments: the error marker, resolve(name) and the require searcher, both raw C# functions.
     const string BootChunk = @"
 local M, resolve, search = ...
-local rawequal, error, type, rawset, setmetatable, tostring = rawequal, error, type, rawset, setmetatable, tostring
-local function chk(a, ...) if rawequal(a, M) then error((...), 2) end return a, ... end
+local rawequal, error, select, type, rawset, setmetatable, tostring = rawequal, error, select, type, rawset, setmetatable, tostring
+local function chk(...) if rawequal((...), M) then error((select(2, ...)), 2) end return ... end
 local function wrap(f) return function(...) return chk(f(...)) end end
 resolve = wrap(resolve)
 local function ns(prefix)
