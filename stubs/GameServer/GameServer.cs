@@ -78,6 +78,7 @@ public class GameServer
   {
     try
     {
+      client.NoDelay = true;
       NetworkStream stream = client.GetStream();
       // The client's system info: 20 bytes, no length.
       STPkgSysInfo info = new STPkgSysInfo();
