@@ -106,6 +106,7 @@ public class FileUpdateMgr : IDisposable
     }
     public void TryLoadModuleDependencyBeforeFileInfo()
     {
+        retry_count++;
         string moduleDependencyFile = GetUrlWithVer(url + "/module_dependency.txt");
         DownLoadItemManager.Instance.DownloadItem(moduleDependencyFile, FinishDownloadModuleDependencyFileBeforeFileInfo);
     }
