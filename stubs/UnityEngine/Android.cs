@@ -14,7 +14,12 @@ namespace UnityEngine
 
     public string className { get; private set; }
 
-    public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+    /// A constructor given arguments is kept as a call of "<init>".
+    public AndroidJavaObject(string className, params object[] args)
+    {
+      this.className = className;
+      if (args != null && args.Length > 0) Record("<init>", args);
+    }
 
     public void Call(string methodName, params object[] args) { Record(methodName, args); }
     public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(); }
