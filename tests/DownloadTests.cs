@@ -128,10 +128,7 @@ end
     } catch (Exception) { }
   }
 
-  int Hits(string path)
-  {
-    lock (hits) return hits.Count(h => h == path || h.StartsWith(path + "?"));
-  }
+  int Hits(string path, bool under = false) { lock (hits) return hits.Count(h => h == path || h.StartsWith(under ? path : path + "?")); }
 
   List<string> Events() { return logs.FindAll(l => l.StartsWith("EVENT_") || l.StartsWith("config ")); }
 
@@ -312,7 +309,7 @@ end
     Assert.Equal("hi", ((TextAsset)AssetBundleMgr.GetAsset("ui", "hello", "battle")).text);
     Assert.Equal("hi", ((TextAsset)AssetBundleMgr.GetAsset("ui.u3d", null, "battle")).text);
     Assert.Equal(new[] { 2, 2, 2 }, new[] { count("battle/ui.u3d"), count("common/tex.u3d"), count("main/m.u3d") });
-    Assert.Equal("from streaming", ((TextAsset)AssetBundleMgr.LoadAsset((AssetBundle)loaded["main/m.u3d"].GetType().GetField("assetBundle").GetValue(loaded["main/m.u3d"]), null)).text);
+    Assert.Equal("from streaming", ((TextAsset)AssetBundleMgr.LoadAsset(AssetBundleMgr.LoadAssetBundle("main/m.u3d"), null)).text);
     AssetBundleMgr.UnLoadAssetBundle("ui", "battle");
     Assert.Equal(3, loaded.Count);
     AssetBundleMgr.UnLoadAssetBundle("ui", "battle");
@@ -336,10 +333,9 @@ end
     files["/s"] = Encoding.UTF8.GetBytes("saved");
     DownLoadItemManager m = DownLoadItemManager.Instance;
     for (int i = 1; i <= 8; i++) m.DownloadItem(url + "/q" + i, done);
-    StepUntil(() => Hits("/q6") > 0, 3000);
+    StepUntil(() => Hits("/", true) == 6, 3000);
     Thread.Sleep(100);
-    EngineHost.Step();
-    Assert.Equal(6, hits.Count);
+    Assert.Equal(6, Hits("/", true));
     Assert.True(m.isDown(url + "/q6") && !m.isDown(url + "/q7"));
     gate.Set();
     StepUntil(() => got.Count == 8);
@@ -356,7 +352,7 @@ end
     got.Clear();
     DownLoadItemManager.Instance.DownloadItem(url + "/s", done);
     Assert.Equal("0 saved", got["/s"]);
-    Assert.Equal(9, hits.Count);
+    Assert.Equal(9, Hits("/", true));
 
     files["/t.txt"] = Encoding.UTF8.GetBytes("text");
     files["/img.png"] = new Texture2D(5, 3).EncodeToPNG();
@@ -419,13 +415,13 @@ end
     }
     Lay("version$2\n", new object[0], many.ToArray());
     Lua("FU:CheckUpdate('" + url + "', nil)", "EVENT_UPDATE_PROGRESS");
-    StepUntil(() => Hits("/main/f5.u3d") > 0, 3000);
+    StepUntil(() => Hits("/main/f", true) == 6, 3000);
     Lua("FU:StopUpdate()", "EVENT_UPDATE_ERROR");
     gate.Set();
     for (int i = 0; i < 20; i++) { EngineHost.Step(); Thread.Sleep(5); }
     Assert.Equal("EVENT_UPDATE_ERROR 4", Events()[^1]);
     Assert.Single(Events().Where(e => e.StartsWith("EVENT_UPDATE_PROGRESS")));
-    Assert.Equal(6, hits.Count(h => h.StartsWith("/main/f")));
+    Assert.Equal(6, Hits("/main/f", true));
     Assert.Equal("1", File.ReadAllText(Application.persistentDataPath + "/version.txt"));
   }
 }
