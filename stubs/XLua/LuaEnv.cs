@@ -93,6 +93,11 @@ namespace XLua
 
     public object[] DoString(byte[] chunk, string chunkName = "chunk", LuaTable env = null)
     {
+      lock (translator) return DoStringLocked(chunk, chunkName, env);
+    }
+
+    object[] DoStringLocked(byte[] chunk, string chunkName, LuaTable env)
+    {
       int top = Lua.lua_gettop(L);
       try {
         translator.PushTraceback(L);
@@ -113,8 +118,10 @@ namespace XLua
     public void Tick()
     {
       int r;
-      while (L != IntPtr.Zero && releasedRefs.TryDequeue(out r)) {
-        Lua.luaL_unref(L, Lua.LUA_REGISTRYINDEX, r);
+      lock (translator) {
+        while (L != IntPtr.Zero && releasedRefs.TryDequeue(out r)) {
+          Lua.luaL_unref(L, Lua.LUA_REGISTRYINDEX, r);
+        }
       }
     }
 

@@ -204,22 +204,31 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
       return ret;
     }
 
+    // One thread at a time in the state (as xLua's thread-safe build): a delegate may be called from
+    // a worker thread (BackgroundLoader); it waits until the main thread is out of Lua.
     internal object[] CallFunction(IntPtr L, LuaFunction f, object[] args, Type returnType)
     {
-      int top = Lua.lua_gettop(L);
-      try {
-        args = args ?? new object[0];
-        Lua.lua_checkstack(L, args.Length + 4);
-        PushTraceback(L);
-        Lua.lua_rawgeti(L, REG, f.luaReference);
-        foreach (object a in args) PushAny(L, a);
-        return PCall(L, args.Length, top + 1, returnType);
-      } finally {
-        Lua.lua_settop(L, top);
+      lock (this) {
+        int top = Lua.lua_gettop(L);
+        try {
+          args = args ?? new object[0];
+          Lua.lua_checkstack(L, args.Length + 4);
+          PushTraceback(L);
+          Lua.lua_rawgeti(L, REG, f.luaReference);
+          foreach (object a in args) PushAny(L, a);
+          return PCall(L, args.Length, top + 1, returnType);
+        } finally {
+          Lua.lua_settop(L, top);
+        }
       }
     }
 
     internal object TableOp(IntPtr L, LuaTable t, object key, object value, bool set, Type type)
+    {
+      lock (this) return TableOpLocked(L, t, key, value, set, type);
+    }
+
+    object TableOpLocked(IntPtr L, LuaTable t, object key, object value, bool set, Type type)
     {
       int top = Lua.lua_gettop(L);
       try {
