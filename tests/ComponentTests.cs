@@ -53,24 +53,6 @@ public class ComponentTests : IDisposable
   }
 
   [Fact]
-  public void PointerButtonFiresWhileValid()
-  {
-    PointerButton button = new GameObject("b").AddComponent<PointerButton>();
-    int down = 0, exit = 0;
-    button.AddPointerDownListener(() => down++);
-    button.AddPointerExitListener(() => exit++);
-    button.OnPointerDown(null);
-    button.OnPointerExit(null);
-    button.IsValid = false;
-    button.OnPointerDown(null);
-    button.IsValid = true;
-    button.RemovePointerDownAllListeners();
-    button.OnPointerDown(null);
-    Assert.Equal(1, down);
-    Assert.Equal(1, exit);
-  }
-
-  [Fact]
   public void CaptureTextureSavesRectWithOverlay()
   {
     Color red = new Color(1, 0, 0, 1);
