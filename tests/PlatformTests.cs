@@ -47,12 +47,14 @@ end
 
   string Got() { return (string)Lua("return table.concat(got, ' ')"); }
 
-  // The calls since the engine was reset, one "class method arg,arg" each (class left out for the activity).
+  // The calls since the engine was reset, one "class method arg,arg" each; for the activity, the class
+  // is left out and so is the new activity object that each bridge call makes.
   static List<string> Calls()
   {
+    bool activity(string c) { return c == Bridge_android.activity_name; }
     lock (AndroidJavaObject.calls)
-      return AndroidJavaObject.calls.Where(c => c.method != "UnitySendMessage").Select(c =>
-        (c.className == Bridge_android.activity_name ? "" : c.className + " ") + c.method + " " +
+      return AndroidJavaObject.calls.Where(c => c.method != "UnitySendMessage" && !(activity(c.className) && c.method == "<init>")).Select(c =>
+        (activity(c.className) ? "" : c.className + " ") + c.method + " " +
         string.Join(",", c.args.Select(a => a is AndroidJavaObject o ? "<" + o.className + ">" : a))).ToList();
   }
 
@@ -82,7 +84,8 @@ mp:thirdPartyConfigWeb(mp.WECHAT, nil); mp:thirdPartyConfigAmap(mp.AMAP, nil)");
       "getUUID ", "checkPackInfo com.x", "getOldPlatformUserInfo ",
       "thirdPartyConfig 0," + JsonUtility.ToJson(MultiPlatform.WeChat), "thirdPartyConfig 2," + JsonUtility.ToJson(MultiPlatform.amapCfg),
       "com.unity3d.player.UnityPlayer currentActivity ", "java.lang.Object getApplicationContext ", "java.lang.Object getPackageName ",
-      "android.content.Intent ACTION_VIEW ", "android.content.Intent FLAG_ACTIVITY_NEW_TASK ", "android.content.Intent FLAG_GRANT_READ_URI_PERMISSION ",
+      "android.content.Intent ACTION_VIEW ", "android.content.Intent <init> ", "android.content.Intent FLAG_ACTIVITY_NEW_TASK ", "android.content.Intent FLAG_GRANT_READ_URI_PERMISSION ",
+      "java.io.File <init> /tmp/a.apk",
       "android.support.v4.content.FileProvider getUriForFile <java.lang.Object>,.FileProvider,<java.io.File>",
       "android.content.Intent setDataAndType <java.lang.Object>,application/vnd.android.package-archive",
       "android.content.Intent addFlags 0", "android.content.Intent addFlags 0", "java.lang.Object startActivity <android.content.Intent>",
@@ -186,7 +189,7 @@ mp:thirdPartyPay(0, '', cb('pay')); send('Main Camera', 'thirdPartyPayCall', '3'
     Assert.Equal(false, Lua(@"return mp:thirdPartyLogin(0, nil) or mp:thirdPartyLogout(0, nil) or mp:thirdPartyRoleInfo(0, '', nil)
   or mp:thirdPartyVerified(0, nil) or mp:shareToTarget(0, nil, 't', 'c', 'u', 'i', false) or mp:thirdPartyPay(0, '', nil)
   or mp:alipayPay('', nil) or mp:alipayAuth('', nil)"));
-    Assert.Empty(Calls());
+    Assert.Empty(AndroidJavaObject.calls);
     // The kinds that always reach the native side send an empty method name: nothing is called back.
     Lua(@"mp:getBatteryLevel(cb('b')); mp:getBatteryLevel(nil); mp:requestLocation(nil); mp:getSignedState(nil)
 send('Main Camera', 'getBatteryLevelCall', '1'); send('Main Camera', 'requestLocationCall', '1'); send('Main Camera', 'getSignedStateCall', '1')");

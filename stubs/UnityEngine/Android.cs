@@ -9,12 +9,15 @@ namespace UnityEngine
   /// it reaches GameObject.Find(objectName).SendMessage(method, message).
   public class AndroidJavaObject : IDisposable
   {
-    /// Every call and static field read, in order: Java class name, method or field, arguments.
+    /// Every call, constructor and static field read, in order: Java class name, method or field, arguments.
     public static readonly List<(string className, string method, object[] args)> calls = new List<(string, string, object[])>();
 
     public string className { get; private set; }
 
-    public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+    /// A new Java object: the constructor is kept in calls too, as "<init>".
+    public AndroidJavaObject(string className, params object[] args) { this.className = className; Record("<init>", args); }
+    // A class, or an object handed back from Java: no constructor runs.
+    internal AndroidJavaObject(string className, bool noConstructor) { this.className = className; }
 
     public void Call(string methodName, params object[] args) { Record(methodName, args); }
     public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(); }
@@ -32,11 +35,11 @@ namespace UnityEngine
     public void Dispose() { }
 
     void Record(string method, object[] args) { lock (calls) calls.Add((className, method, args ?? new object[0])); }
-    static T Default<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default(T); }
+    static T Default<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object", true) : default(T); }
   }
 
   public class AndroidJavaClass : AndroidJavaObject
   {
-    public AndroidJavaClass(string className) : base(className) { }
+    public AndroidJavaClass(string className) : base(className, true) { }
   }
 }
