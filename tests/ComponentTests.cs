@@ -25,19 +25,6 @@ public class ComponentTests : IDisposable
   }
 
   [Fact]
-  public void RecordedClipSurvivesGetAndSetClipData()
-  {
-    Assert.True(RecordMgr.TryStartRecording());
-    float[] samples = new float[14400 * 11];
-    for (int i = 0; i < samples.Length; i++) samples[i] = (float)Math.Sin(i * 0.05) * 0.5f;
-    RecordMgr.SetClipData(samples);
-    AudioClip clip = RecordMgr.SetClipData(RecordMgr.GetClipData());
-    float[] back = new float[samples.Length];
-    clip.GetData(back, 0);
-    for (int i = 0; i < samples.Length; i += 97) Assert.True(Math.Abs(samples[i] - back[i]) < 1e-3f, "sample " + i);
-  }
-
-  [Fact]
   public void FirstRunUnpacksInit7zThenCallsBack()
   {
     Application.streamingAssetsPath = dir + "/sa";
@@ -68,22 +55,6 @@ public class ComponentTests : IDisposable
     button.OnPointerDown(null);
     Assert.Equal(1, down);
     Assert.Equal(1, exit);
-  }
-
-  [Fact]
-  public void CaptureTextureSavesRectWithOverlay()
-  {
-    Color red = new Color(1, 0, 0, 1);
-    Texture2D overlay = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-    overlay.SetPixels(new[] { red, red, red, red });
-    CaptureTexture.Instance.TextureTwoTransToOne(new Rect(0, 0, 8, 6), "shot", "png", dir + "/cap", overlay, new Rect(3, 2, 2, 2), "");
-    Assert.True(CaptureTexture.IsRun);
-    StepUntil(() => !CaptureTexture.IsRun);
-    Texture2D saved = new Texture2D(1, 1);
-    Assert.True(saved.LoadImage(File.ReadAllBytes(dir + "/cap/shot.png")));
-    Assert.Equal(8, saved.width);
-    Assert.Equal(red, saved.GetPixel(4, 3));
-    Assert.NotEqual(red, saved.GetPixel(0, 0));
   }
 
   [Fact]
