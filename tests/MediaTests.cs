@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using NetFrameWork;
+using WebRequest = NetFrameWork.WebRequest;
+using UnityEngine;
+using Xunit;
+
+// Issue 6's jobs (async images, HTTP requests, voice upload and play, replays) against an
+// HttpListener on 127.0.0.1, then the rules they rest on.
+[Collection("engine")]
+public class MediaTests : IDisposable
+{
+  readonly string dir = Path.Combine(Path.GetTempPath(), "media_" + Guid.NewGuid().ToString("N"));
+  readonly HttpListener http = new HttpListener();
+  readonly string host;
+  readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+  readonly List<string> events = new List<string>();
+  XLua.LuaEnv lua;
+  string posted;  // content type, a blank line, then the last POST body
+
+  public MediaTests()
+  {
+    EngineHost.Reset();
+    Application.persistentDataPath = dir;
+    Directory.CreateDirectory(dir);
+    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+    probe.Start();
+    host = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+    probe.Stop();
+    http.Prefixes.Add(host + "/");
+    http.Start();
+    ThreadPool.QueueUserWorkItem(_ => Serve());
+    Application.logMessageReceived += OnLog;
+  }
+
+  public void Dispose()
+  {
+    Application.logMessageReceived -= OnLog;
+    LuaManager.s_luaEvent = null;
+    if (lua != null) lua.Dispose();
+    http.Stop();
+    EngineHost.Reset();
+    Directory.Delete(dir, true);
+  }
+
+  void OnLog(string text, string stack, LogType type)
+  {
+    if (text.StartsWith("event ")) events.Add(text.Substring(6));
+  }
+
+  // Files by path; /echo answers with the method, query and body; anything else is a 404.
+  void Serve()
+  {
+    try {
+      while (true) {
+        HttpListenerContext ctx = http.GetContext();
+        MemoryStream body = new MemoryStream();
+        ctx.Request.InputStream.CopyTo(body);
+        byte[] reply;
+        if (ctx.Request.HttpMethod == "POST") posted = ctx.Request.ContentType + "\n\n" + Encoding.UTF8.GetString(body.ToArray());
+        if (ctx.Request.Url.AbsolutePath == "/echo")
+          reply = Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + " " + ctx.Request.Url.Query + " " + Encoding.UTF8.GetString(body.ToArray()));
+        else if (!files.TryGetValue(ctx.Request.Url.AbsolutePath, out reply)) {
+          ctx.Response.StatusCode = 404;
+          reply = new byte[0];
+        }
+        ctx.Response.OutputStream.Write(reply, 0, reply.Length);
+        ctx.Response.Close();
+      }
+    } catch (Exception) { }
+  }
+
+  // Lua's onevent logs each event as "event a b c".
+  void ListenInLua(string onEventBody = "")
+  {
+    lua = new XLua.LuaEnv();
+    lua.DoString("function onevent(...) " + onEventBody + @"
+      local t = {} for i = 1, select('#', ...) do t[i] = tostring((select(i, ...))) end
+      CS.UnityEngine.Debug.Log('event ' .. table.concat(t, ' ')) end");
+    LuaManager.s_luaEvent = lua.Global.Get<XLua.LuaFunction>("onevent");
+  }
+
+  static void StepUntil(Func<bool> done)
+  {
+    for (int i = 0; i < 500 && !done(); i++) { EngineHost.Step(); Thread.Sleep(10); }
+  }
+
+  static byte[] Png(int w, int h)
+  {
+    return new Texture2D(w, h).EncodeToPNG();
+  }
+
+  static string DownloadFolder()
+  {
+    return Application.persistentDataPath + "/File/" + AssetBundleUtility.GetCurrentPlatformName() + "download/";
+  }
+
+  [Fact]
+  public void AsyncImageShowsDownloadAndSavesIt()
+  {
+    ListenInLua();
+    files["/a.png"] = Png(40, 30);
+    AnsycImage image = new GameObject("img").AddComponent<AnsycImage>();
+    image.StartLoadUrl("1#" + host + "/a.png");
+    StepUntil(() => image.done);
+
+    Assert.Equal(40, image.sprite.texture.width);
+    Assert.Equal(30, image.sprite.rect.height);
+    Assert.Equal(new[] { "EVENT_ANSYC_IMAGE_LOADED 1#" + host + "/a.png true" }, events);
+    Assert.Equal(files["/a.png"], File.ReadAllBytes(DownloadFolder() + AssetBundleUtility.GetMd5ByUrl(host + "/a.png")));
+  }
+
+  [Fact]
+  public void WebRequestGetsPostsAndReportsErrors()
+  {
+    WebRequest web = new GameObject("web").AddComponent<WebRequest>();
+    List<string> replies = new List<string>();
+    Action<bool, int, string> cb = (ok, tag, body) => replies.Add(tag + " " + ok + " " + body);
+    Assert.True(web.GetData(host + "/echo", cb, "a=1&b=2", 1, false));
+    StepUntil(() => replies.Count == 1);
+    web.GetData(host + "/echo", cb, "a=1&b=x y", 2, true);
+    StepUntil(() => replies.Count == 2);
+    web.GetData(host + "/none", cb, null, 3, false);
+    StepUntil(() => replies.Count == 3);
+
+    Assert.Equal("1 True GET ?a=1&b=2 ", replies[0]);
+    Assert.Equal("2 True POST  a=1&b=x+y", replies[1]);
+    Assert.StartsWith("3 False 404", replies[2]);
+    Assert.StartsWith("application/x-www-form-urlencoded", posted);
+  }
+
+  [Fact]
+  public void VoiceUploadsAsMultipartThenPlaysAndIsDeleted()
+  {
+    Assert.True(RecordMgr.TryStartRecording());
+    float[] samples = new float[14400 * 11];
+    for (int i = 0; i < samples.Length; i++) samples[i] = (float)Math.Sin(i * 0.05) * 0.5f;
+    RecordMgr.SetClipData(samples);
+    string mp3 = dir + "/voice.mp3";
+    RecordMgr.MakeMp3File(mp3);
+    WebRequest web = new GameObject("web").AddComponent<WebRequest>();
+    List<string> names = new List<string>();
+    for (int n = 0; n < 3; n++) {
+      web.UploadWWWData(host + "/upload", 42, (ok, tag, body) => names.Add(posted), mp3, 5);
+      StepUntil(() => names.Count > n);
+    }
+    Assert.Contains("name=\"name\"", names[0]);
+    Assert.Contains("\r\n\r\n42_0_voice.mp3\r\n", names[0]);
+    Assert.Contains("\r\n\r\n42_1_voice.mp3\r\n", names[1]);
+    Assert.Contains("\r\n\r\n42_0_voice.mp3\r\n", names[2]);
+    Assert.StartsWith("multipart/form-data; boundary=", names[0]);
+    Assert.Contains("name=\"file\"", names[0]);
+
+    float length = -1;
+    web.GetWWWData(mp3, (ok, tag, len) => length = ok && tag == 7 ? len : 0, null, 7);
+    StepUntil(() => length >= 0);
+    Assert.InRange(length, 10.9f, 11.2f);
+    Assert.False(File.Exists(mp3));
+  }
+
+  [Fact]
+  public void ReplayIsReadFromLuaDuringTheEvent()
+  {
+    ListenInLua(@"if ... == 'EVENT_REPLAY_DATA' then local R = CS.BinaryDataReader
+      CS.UnityEngine.Debug.Log('event replay ' .. R.ReadInt32() .. ' ' .. R.ReadString() .. ' ' .. R.ReadInt16() .. ' ' .. R.ReadUInt8() .. ' ' .. R.ReadString()) end");
+    MemoryStream ms = new MemoryStream();
+    BinaryWriter w = new BinaryWriter(ms);
+    w.Write(7); w.Write(Encoding.UTF8.GetBytes("玩家\0")); w.Write((short)-1234); w.Write((byte)200); w.Write(Encoding.UTF8.GetBytes("end\0"));
+    files["/rep/game1.rep"] = ms.ToArray();
+    FileUpdateMgr.Instance.LoadReplayFile(host + "/rep", "game 1.rep");
+    StepUntil(() => events.Count >= 2);
+    FileUpdateMgr.Instance.LoadReplayFile(host + "/rep", "none.rep");
+    StepUntil(() => !DownLoadItemManager.Instance.isDown(host + "/rep/none.rep"));
+
+    Assert.Equal(new[] { "replay 7 玩家 -1234 200 end", "EVENT_REPLAY_DATA" }, events);
+  }
+
+  class FormProbe : WebRequest
+  {
+    public string Form(string content) { return Encoding.UTF8.GetString(GetRequestWWWForm(content).data); }
+  }
+
+  [Fact]
+  public void PostDataSplitsIntoFormFieldsAtAmpersandAndEquals()
+  {
+    FormProbe probe = new GameObject("p").AddComponent<FormProbe>();
+    Assert.Equal("", probe.Form(null));
+    Assert.Equal("a=1&b=x+y", probe.Form("a=1&b=x y"));
+    Assert.Equal("a=b&k=&=&c=", probe.Form("a=b=c&k&&c="));
+  }
+
+  [Fact]
+  public void JsonRepliesKeepDefaultsForAbsentKeys()
+  {
+    WebRequest web = new GameObject("web").AddComponent<WebRequest>();
+    WeChatLogin login = web.GetLogin("{\"errmsg\":\"bad\",\"login_str\":\"s\"}");
+    Assert.Equal("-1", login.errcode);
+    Assert.Equal("bad", login.errmsg);
+    Assert.Equal("", login.login_sign);
+    WeChatPayInfo pay = web.GetPayInfo("{\"pay_param\":\"p\"}");
+    Assert.Equal(-1, pay.err_code);
+    Assert.Equal("p", pay.pay_param);
+    Assert.Equal(0, web.GetPayInfo("{\"err_code\":0}").err_code);
+  }
+
+  [Fact]
+  public void AsyncImageShowsOnlyNewestQueuedUrlAndReportsFailures()
+  {
+    ListenInLua();
+    files["/a.png"] = Png(40, 30);
+    files["/b.png"] = Png(64, 16);
+    files["/c.png"] = Png(8, 8);
+    AnsycImage image = new GameObject("img").AddComponent<AnsycImage>();
+    image.StartLoadUrl(host + "/a.png");
+    image.StartLoadUrl(host + "/b.png");
+    image.StartLoadUrl(host + "/c.png");
+    Assert.True(image.is_loading);
+    StepUntil(() => image.done);
+    Assert.Equal(8, image.sprite.texture.width);
+    Assert.Equal(new[] { "EVENT_ANSYC_IMAGE_LOADED 1#" + host + "/c.png true" }, events);
+    Assert.False(File.Exists(DownloadFolder() + AssetBundleUtility.GetMd5ByUrl(host + "/c.png")));
+
+    AnsycImage failed = new GameObject("img2").AddComponent<AnsycImage>();
+    failed.StartLoadUrl(host + "/missing.png");
+    StepUntil(() => events.Count > 1);
+    Assert.False(failed.done);
+    Assert.False(failed.is_loading);
+    Assert.Null(failed.sprite);
+    Assert.Equal("EVENT_ANSYC_IMAGE_LOADED 0#" + host + "/missing.png false", events[1]);
+  }
+}
