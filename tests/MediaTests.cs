@@ -21,7 +21,7 @@ public class MediaTests : IDisposable
   readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
   readonly List<string> events = new List<string>();
   XLua.LuaEnv lua;
-  string posted;  // content type, a blank line, then the last POST body
+  string posted;  // content type, a blank line, then the last POST body (a byte a char)
 
   public MediaTests()
   {
@@ -62,7 +62,7 @@ public class MediaTests : IDisposable
         MemoryStream body = new MemoryStream();
         ctx.Request.InputStream.CopyTo(body);
         byte[] reply;
-        if (ctx.Request.HttpMethod == "POST") posted = ctx.Request.ContentType + "\n\n" + Encoding.UTF8.GetString(body.ToArray());
+        if (ctx.Request.HttpMethod == "POST") posted = ctx.Request.ContentType + "\n\n" + Encoding.Latin1.GetString(body.ToArray());
         if (ctx.Request.Url.AbsolutePath == "/echo")
           reply = Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + " " + ctx.Request.Url.Query + " " + Encoding.UTF8.GetString(body.ToArray()));
         else if (!files.TryGetValue(ctx.Request.Url.AbsolutePath, out reply)) {
@@ -155,6 +155,7 @@ public class MediaTests : IDisposable
     Assert.Contains("\r\n\r\n42_0_voice.mp3\r\n", names[2]);
     Assert.StartsWith("multipart/form-data; boundary=", names[0]);
     Assert.Contains("name=\"file\"", names[0]);
+    Assert.Contains("\r\n\r\n" + Encoding.Latin1.GetString(File.ReadAllBytes(mp3)) + "\r\n--", names[0]);
 
     float length = -1;
     web.GetWWWData(mp3, (ok, tag, len) => length = ok && tag == 7 ? len : 0, null, 7);
@@ -232,5 +233,13 @@ public class MediaTests : IDisposable
     Assert.False(failed.is_loading);
     Assert.Null(failed.sprite);
     Assert.Equal("EVENT_ANSYC_IMAGE_LOADED 0#" + host + "/missing.png false", events[1]);
+
+    // An image destroyed during its load is told nothing.
+    AnsycImage gone = new GameObject("img3").AddComponent<AnsycImage>();
+    gone.StartLoadUrl(host + "/b.png");
+    UnityEngine.Object.Destroy(gone.gameObject);
+    StepUntil(() => !DownLoadItemManager.Instance.isDown(host + "/b.png"));
+    Assert.Equal(2, events.Count);
+    Assert.False(gone.is_loading);
   }
 }
