@@ -48,8 +48,8 @@ namespace XLua
     // Arguments: the error marker, resolve(name) and the require searcher, both raw C# functions.
     const string BootChunk = @"
 local M, resolve, search = ...
-local rawequal, error, type, rawset, setmetatable, tostring = rawequal, error, type, rawset, setmetatable, tostring
-local function chk(a, ...) if rawequal(a, M) then error((...), 2) end return a, ... end
+local rawequal, error, select, type, rawset, setmetatable, tostring = rawequal, error, select, type, rawset, setmetatable, tostring
+local function chk(...) if rawequal((...), M) then error((select(2, ...)), 2) end return ... end
 local function wrap(f) return function(...) return chk(f(...)) end end
 resolve = wrap(resolve)
 local function ns(prefix)
@@ -123,14 +123,13 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
     readonly Dictionary<Type, int> classes = new Dictionary<Type, int>();
     readonly Dictionary<Type, Action<IntPtr>> delayWraps = new Dictionary<Type, Action<IntPtr>>();
     int wrapRef, finObjRef, finClsRef, getRef, setRef, tracebackRef, cacheRef, gcRef, tostringRef, eqRef;
-    LuaDLL.lua_CSFunction pendingCreator;
 
-    public ObjectTranslator(LuaEnv env, IntPtr L)
+    public ObjectTranslator(LuaEnv env)
     {
       this.env = env;
     }
 
-    internal unsafe void Boot(IntPtr L)
+    internal void Boot(IntPtr L)
     {
       byte[] chunk = System.Text.Encoding.UTF8.GetBytes(BootChunk);
       Lua.luaL_loadbufferx(L, chunk, (UIntPtr)chunk.Length, "=xlua", null);
@@ -204,22 +203,31 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
       return ret;
     }
 
+    // One thread at a time in the state (as xLua's thread-safe build): a delegate may be called from
+    // a worker thread (BackgroundLoader); it waits until the main thread is out of Lua.
     internal object[] CallFunction(IntPtr L, LuaFunction f, object[] args, Type returnType)
     {
-      int top = Lua.lua_gettop(L);
-      try {
-        args = args ?? new object[0];
-        Lua.lua_checkstack(L, args.Length + 4);
-        PushTraceback(L);
-        Lua.lua_rawgeti(L, REG, f.luaReference);
-        foreach (object a in args) PushAny(L, a);
-        return PCall(L, args.Length, top + 1, returnType);
-      } finally {
-        Lua.lua_settop(L, top);
+      lock (this) {
+        int top = Lua.lua_gettop(L);
+        try {
+          args = args ?? new object[0];
+          Lua.lua_checkstack(L, args.Length + 4);
+          PushTraceback(L);
+          Lua.lua_rawgeti(L, REG, f.luaReference);
+          foreach (object a in args) PushAny(L, a);
+          return PCall(L, args.Length, top + 1, returnType);
+        } finally {
+          Lua.lua_settop(L, top);
+        }
       }
     }
 
     internal object TableOp(IntPtr L, LuaTable t, object key, object value, bool set, Type type)
+    {
+      lock (this) return TableOpLocked(L, t, key, value, set, type);
+    }
+
+    object TableOpLocked(IntPtr L, LuaTable t, object key, object value, bool set, Type type)
     {
       int top = Lua.lua_gettop(L);
       try {
