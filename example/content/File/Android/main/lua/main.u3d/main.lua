@@ -5,6 +5,9 @@ local frames = 0
 function __require(name)
   package.loaded[name] = nil
   local config = require(name)
+  -- a Lua bundle stays loaded until it is unloaded: unload it, so a later call reads an updated one
+  local module, path = name:match('^([^/]+)/(.+)$')
+  CS.AssetBundleMgr.UnLoadLuaAsset(path, module)
   Debug.Log('__require ' .. name .. ': ' .. tostring(config.name))
   return config
 end
