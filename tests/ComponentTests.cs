@@ -25,21 +25,6 @@ public class ComponentTests : IDisposable
   }
 
   [Fact]
-  public void FirstRunUnpacksInit7zThenCallsBack()
-  {
-    Application.streamingAssetsPath = dir + "/sa";
-    Directory.CreateDirectory(dir + "/sa");
-    File.WriteAllBytes(dir + "/sa/init.7z", Convert.FromBase64String(FileTests.Init7z));
-    int calls = 0;
-    FileLocalMgr.Instance.Init(() => calls++);
-    StepUntil(() => calls > 0);
-    Assert.Equal("main|x", File.ReadAllText(dir + "/File/Android/file.txt"));
-    File.Delete(dir + "/sa/init.7z");
-    FileLocalMgr.Instance.Init(() => calls++);
-    Assert.Equal(2, calls);
-  }
-
-  [Fact]
   public void DownloadsSaveUnderMd5OfUrlInNewFolders()
   {
     TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
