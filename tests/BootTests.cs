@@ -1,17 +1,14 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Compression;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 // The boot through Init (gaps §5), and the rules it rests on: first run against a later run, log
 // rotation, a missing main bundle.
 [Collection("engine")]
-public class BootTests : IDisposable
+public class BootTests : EngineTest
 {
   const string MainLua = @"
 local n = 0
@@ -23,47 +20,22 @@ function onevent(name, v) CS.UnityEngine.Debug.Log('onevent ' .. name .. ' ' .. 
 function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
 ";
 
-  readonly string data = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
   readonly List<string> logs = new List<string>();
 
   public BootTests()
   {
     Fresh();
-    Application.persistentDataPath = Path.Combine(data, "persistent");
-    Application.streamingAssetsPath = Path.Combine(data, "StreamingAssets");
+    Application.persistentDataPath = Path.Combine(dir, "persistent");
+    Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
     Directory.CreateDirectory(Application.persistentDataPath);
     Directory.CreateDirectory(Application.streamingAssetsPath);
-    Application.logMessageReceived += OnLog;
+    Application.logMessageReceived += (text, stack, type) => logs.Add(type == LogType.Log ? text : type + " " + text);
   }
 
-  public void Dispose()
+  public override void Dispose()
   {
     Fresh();
-    Directory.Delete(data, true);
-  }
-
-  // A fresh engine, Lua state and bundle cache: a boot keeps them in statics.
-  static void Fresh()
-  {
-    EngineHost.Reset();
-    LuaManager.s_luaEvent = null;
-    if (LuaManager.luaenv != null) LuaManager.Instance.Release();
-    typeof(LuaManager).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    ((IDictionary)typeof(AssetBundleMgr).GetField("loadedAssetBundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-  }
-
-  void OnLog(string text, string stack, LogType type)
-  {
-    logs.Add(type == LogType.Log ? text : type + " " + text);
-  }
-
-  static byte[] Bundle(string entry, string text)
-  {
-    MemoryStream ms = new MemoryStream();
-    using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) {
-      using (StreamWriter w = new StreamWriter(zip.CreateEntry(entry).Open())) w.Write(text);
-    }
-    return ms.ToArray();
+    base.Dispose();
   }
 
   // The content of init.7z, laid in a folder: version files and File/Android.
@@ -74,16 +46,16 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
     File.WriteAllText(Path.Combine(folder, "version.txt"), "1");
     File.WriteAllText(Path.Combine(folder, "version_origin.txt"), "1");
     File.WriteAllText(Path.Combine(files, "file.txt"), "");
-    File.WriteAllBytes(Path.Combine(files, "Android"), Bundle("assetbundlemanifest", "main/lua/main.u3d\nmain/lua/config.u3d\n"));
-    File.WriteAllBytes(Path.Combine(files, "module_dependency.u3d"), Bundle("module_dependency.txt", "main: main\n"));
-    File.WriteAllBytes(Path.Combine(files, "main", "lua", "config.u3d"), Bundle("config.lua", "return { name = 'sample' }"));
-    if (withMain) File.WriteAllBytes(Path.Combine(files, "main", "lua", "main.u3d"), Bundle("main.lua", MainLua));
+    File.WriteAllBytes(Path.Combine(files, "Android"), Zip("assetbundlemanifest", "main/lua/main.u3d\nmain/lua/config.u3d\n"));
+    File.WriteAllBytes(Path.Combine(files, "module_dependency.u3d"), Zip("module_dependency.txt", "main: main\n"));
+    File.WriteAllBytes(Path.Combine(files, "main", "lua", "config.u3d"), Zip("config.lua", "return { name = 'sample' }"));
+    if (withMain) File.WriteAllBytes(Path.Combine(files, "main", "lua", "main.u3d"), Zip("main.lua", MainLua));
   }
 
   // Packs the content into StreamingAssets/init.7z with the 7z command; false when 7z is missing.
   bool Pack()
   {
-    string content = Path.Combine(data, "content");
+    string content = Path.Combine(dir, "content");
     Lay(content);
     try {
       Process p = Process.Start(new ProcessStartInfo("7z", "a -bd \"" + Path.Combine(Application.streamingAssetsPath, "init.7z") + "\" .") {
@@ -134,7 +106,7 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
     File.WriteAllBytes(Application.streamingAssetsPath + "/init.7z", new byte[] { 1, 2, 3 });
     string folder = AssetBundleUtility.GetAssetBundleFolder();
     Directory.CreateDirectory(folder + "/main/ui/login");
-    File.WriteAllBytes(folder + "/main/ui/login/logo.u3d", Bundle("logo.prefab", ""));
+    File.WriteAllBytes(folder + "/main/ui/login/logo.u3d", Zip("logo.prefab", ""));
     GameObject canvas = Scene();
     new GameObject("splash").transform.SetParent(canvas.transform, false);
 

@@ -1,56 +1,25 @@
-using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 [Collection("engine")]
-public class ComponentTests : IDisposable
+public class ComponentTests : EngineTest
 {
-  readonly string dir = Path.Combine(Path.GetTempPath(), "srcgaps_" + Guid.NewGuid().ToString("N"));
-
-  public ComponentTests()
-  {
-    EngineHost.Reset();
-    Application.persistentDataPath = dir;
-  }
-
-  public void Dispose() { EngineHost.Reset(); if (Directory.Exists(dir)) Directory.Delete(dir, true); }
-
-  static void StepUntil(Func<bool> done)
-  {
-    for (int i = 0; i < 500 && !done(); i++) { EngineHost.Step(); Thread.Sleep(10); }
-  }
-
   [Fact]
   public void DownloadsSaveUnderMd5OfUrlInNewFolders()
   {
-    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-    probe.Start();
-    int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-    probe.Stop();
     HttpListener http = new HttpListener();
-    http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-    http.Start();
-    ThreadPool.QueueUserWorkItem(_ =>
+    string host = Serve(http, ctx =>
     {
-      try
-      {
-        while (true)
-        {
-          HttpListenerContext ctx = http.GetContext();
-          byte[] body = System.Text.Encoding.UTF8.GetBytes(ctx.Request.Url.AbsolutePath);
-          ctx.Response.OutputStream.Write(body, 0, body.Length);
-          ctx.Response.Close();
-        }
-      }
-      catch (Exception) { }
+      byte[] body = System.Text.Encoding.UTF8.GetBytes(ctx.Request.Url.AbsolutePath);
+      ctx.Response.OutputStream.Write(body, 0, body.Length);
+      ctx.Response.Close();
     });
     try
     {
-      string url = "http://127.0.0.1:" + port + "/bundle.apk";
+      string url = host + "/bundle.apk";
       HttpDownloadItem item = new GameObject("d").AddComponent<HttpDownloadItem>();
       item.Init(url, dir + "/a/b");
       bool done = false;
@@ -59,7 +28,7 @@ public class ComponentTests : IDisposable
       Assert.Equal(dir + "/a/b/" + AssetBundleUtility.GetMd5ByUrl(url), item.saveFilePath);
       Assert.Equal("/bundle.apk", File.ReadAllText(item.saveFilePath));
 
-      string url2 = "http://127.0.0.1:" + port + "/x?v=1";
+      string url2 = host + "/x?v=1";
       WebRequestDownloadItem web = new GameObject("w").AddComponent<WebRequestDownloadItem>();
       web.Init(url2, dir + "/c");
       int flag = -1;

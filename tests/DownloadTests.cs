@@ -2,21 +2,19 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
 using XLua;
 using Xunit;
+using static TestSupport;
 
 // Hot update, full package, version check, modules, assets and the download manager, driven from Lua
 // as the game drives them, against an update server on loopback (HttpListener).
 [Collection("engine")]
-public class DownloadTests : IDisposable
+public class DownloadTests : EngineTest
 {
   const string Handler = @"
 local D = CS.UnityEngine.Debug
@@ -31,7 +29,6 @@ end
 ";
   const string Deps = "main: main\nbattle: common\nshop: common\n";
 
-  readonly string data = Path.Combine(Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
   readonly List<string> logs = new List<string>();
   readonly HttpListener http = new HttpListener();
   readonly string url;
@@ -46,29 +43,18 @@ end
 
   public DownloadTests()
   {
-    EngineHost.Reset();
-    LuaManager.s_luaEvent = null;
-    if (LuaManager.luaenv != null) LuaManager.Instance.Release();
-    Field(typeof(LuaManager), "s_Instance").SetValue(null, null);
+    Fresh();
     Field(typeof(FileUpdateMgr), "instance").SetValue(null, null);
     Field(typeof(DownLoadItemManager), "s_Instance").SetValue(null, null);
     Field(typeof(DownLoadItemManager), "go").SetValue(null, new GameObject("download_item"));
-    loaded.Clear();
     Init.is_updating = false;
     DownLoadItemManager.TimeOut = 1;
     DESEncrypt.Init();
-    Application.persistentDataPath = data + "/persistent";
-    Application.streamingAssetsPath = data + "/StreamingAssets";
-    Application.logMessageReceived += OnLog;
+    Application.persistentDataPath = dir + "/persistent";
+    Application.streamingAssetsPath = dir + "/StreamingAssets";
+    Application.logMessageReceived += (text, stack, type) => logs.Add(type == LogType.Log ? text : type + " " + text);
     PlatformWork.MultiPlatform.Instance = new GameObject("Main Camera").AddComponent<PlatformWork.MultiPlatform>();
-
-    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-    probe.Start();
-    url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-    probe.Stop();
-    http.Prefixes.Add(url + "/");
-    http.Start();
-    new Thread(Serve) { IsBackground = true }.Start();
+    url = Serve(http, Answer);
 
     LuaEnv env = LuaManager.Instance.luaEnv;
     LuaTable meta = env.NewTable();
@@ -79,30 +65,16 @@ end
     LuaManager.s_luaEvent = env.Global.Get<LuaFunction>("onevent");
   }
 
-  public void Dispose()
+  public override void Dispose()
   {
-    Application.logMessageReceived -= OnLog;
     gate.Set();
     http.Stop();
     DownLoadItemManager.TimeOut = 20;
     Init.is_updating = false;
-    if (Directory.Exists(data)) Directory.Delete(data, true);
+    base.Dispose();
   }
-
-  static FieldInfo Field(Type type, string name) { return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static); }
 
   readonly IDictionary loaded = (IDictionary)Field(typeof(AssetBundleMgr), "loadedAssetBundles").GetValue(null);
-
-  void OnLog(string text, string stack, LogType type) { logs.Add(type == LogType.Log ? text : type + " " + text); }
-
-  void Serve()
-  {
-    while (true) {
-      HttpListenerContext ctx;
-      try { ctx = http.GetContext(); } catch (Exception) { return; }
-      new Thread(() => Answer(ctx)) { IsBackground = true }.Start();
-    }
-  }
 
   void Answer(HttpListenerContext ctx)
   {
@@ -111,31 +83,24 @@ end
     int code;
     lock (hits) hits.Add(ctx.Request.Url.PathAndQuery);
     if (held.Contains(path)) gate.Wait();
-    try {
-      lock (files) {
-        if (fail.TryGetValue(path, out code) && code == 0) {
-          ctx.Response.ContentLength64 = 9;
-          ctx.Response.OutputStream.Write(new byte[1], 0, 1);
-          ctx.Response.Abort();
-          return;
-        }
-        if (first.TryGetValue(path, out body)) first.Remove(path);
-        else if (!files.TryGetValue(path, out body)) code = 404;
+    lock (files) {
+      if (fail.TryGetValue(path, out code) && code == 0) {
+        ctx.Response.ContentLength64 = 9;
+        ctx.Response.OutputStream.Write(new byte[1], 0, 1);
+        ctx.Response.Abort();
+        return;
       }
-      if (code != 0) ctx.Response.StatusCode = code;
-      else ctx.Response.OutputStream.Write(body, 0, body.Length);
-      ctx.Response.Close();
-    } catch (Exception) { }
+      if (first.TryGetValue(path, out body)) first.Remove(path);
+      else if (!files.TryGetValue(path, out body)) code = 404;
+    }
+    if (code != 0) ctx.Response.StatusCode = code;
+    else ctx.Response.OutputStream.Write(body, 0, body.Length);
+    ctx.Response.Close();
   }
 
   int Hits(string path, bool under = false) { lock (hits) return hits.Count(h => h == path || h.StartsWith(under ? path : path + "?")); }
 
   List<string> Events() { return logs.FindAll(l => l.StartsWith("EVENT_") || l.StartsWith("config ")); }
-
-  static void StepUntil(Func<bool> done, int ms = 10000)
-  {
-    for (int t = 0; t < ms && !done(); t += 5) { EngineHost.Step(); Thread.Sleep(5); }
-  }
 
   // Runs Lua, then frames until a log line starts with one of until (by default the update's end).
   void Lua(string chunk, params string[] until)
@@ -144,24 +109,6 @@ end
     int from = logs.Count;
     LuaManager.Instance.DoString(chunk);
     StepUntil(() => logs.Skip(from).Any(l => until.Any(l.StartsWith)));
-  }
-
-  static byte[] Zip(string entry, string text)
-  {
-    MemoryStream ms = new MemoryStream();
-    using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-    using (StreamWriter w = new StreamWriter(zip.CreateEntry(entry).Open())) w.Write(text);
-    return ms.ToArray();
-  }
-
-  static byte[] Lzma(byte[] raw)
-  {
-    MemoryStream ms = new MemoryStream();
-    SevenZip.Compression.LZMA.Encoder encoder = new SevenZip.Compression.LZMA.Encoder();
-    encoder.WriteCoderProperties(ms);
-    ms.Write(BitConverter.GetBytes((long)raw.Length), 0, 8);
-    encoder.Code(new MemoryStream(raw), ms, -1, -1, null);
-    return ms.ToArray();
   }
 
   static string Md5(byte[] b) { return AssetBundleUtility.GetMd5ByBuffer(b); }
@@ -176,7 +123,7 @@ end
     List<string> lines = new List<string>(), paths = new List<string>();
     for (int i = 0; i < b.Length; i += 3) {
       string path = (string)b[i + 1];
-      byte[] raw = (byte[])b[i + 2], lz = Lzma(raw);
+      byte[] raw = (byte[])b[i + 2], lz = Lzma(raw, raw.Length);
       if (server) {
         files["/" + path] = lz;
       } else {
@@ -205,7 +152,8 @@ end
     files["/module_dependency.txt"] = Encoding.UTF8.GetBytes(Deps);
     if (serverManifest != null) common[2] = Zip("assetbundlemanifest", serverManifest);
     serverLines.AddRange(Put(common.Concat(server), true));
-    files["/file.txt"] = Lzma(Encoding.UTF8.GetBytes(string.Join("\n", serverLines) + "\n"));
+    byte[] list = Encoding.UTF8.GetBytes(string.Join("\n", serverLines) + "\n");
+    files["/file.txt"] = Lzma(list, list.Length);
   }
 
   [Fact]

@@ -3,20 +3,11 @@ using System.IO;
 using NAudio.Wave.BRIRERA;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 [Collection("engine")]
-public class FileTests : IDisposable
+public class FileTests : EngineTest
 {
-  readonly string dir = Path.Combine(Path.GetTempPath(), "srcgaps_" + Guid.NewGuid().ToString("N"));
-
-  public FileTests()
-  {
-    Directory.CreateDirectory(dir);
-    Application.persistentDataPath = dir;
-  }
-
-  public void Dispose() { Directory.Delete(dir, true); }
-
   [Fact]
   public void ConfigSavesAndLoadsThroughConfigTxt()
   {
@@ -102,18 +93,5 @@ public class FileTests : IDisposable
     SevenZip.SevenZipHelper.UnzipToSameNameFile(path);
     Assert.Equal(plain, File.ReadAllBytes(path));
     Assert.ThrowsAny<Exception>(() => SevenZip.SevenZipHelper.UnzipBuffer(new byte[3], false));
-  }
-
-  // RecordMgr's layout: 5 property bytes, 8-byte size (-1: unknown, end marker), data
-  static byte[] Lzma(byte[] data, long size)
-  {
-    MemoryStream outMs = new MemoryStream();
-    SevenZip.Compression.LZMA.Encoder encoder = new SevenZip.Compression.LZMA.Encoder();
-    encoder.SetCoderProperties(new[] { SevenZip.CoderPropID.EndMarker }, new object[] { size < 0 });
-    encoder.WriteCoderProperties(outMs);
-    for (int i = 0; i < 8; i++)
-      outMs.WriteByte((byte)(size >> (8 * i)));
-    encoder.Code(new MemoryStream(data), outMs, data.Length, -1, null);
-    return outMs.ToArray();
   }
 }

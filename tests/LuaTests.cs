@@ -1,44 +1,34 @@
 using System;
 using System.IO;
-using System.IO.Compression;
-using System.Text;
 using UnityEngine;
 using XLua;
 using Xunit;
+using static TestSupport;
 
 [Collection("engine")]
-public class LuaTests : IDisposable
+public class LuaTests : EngineTest
 {
-  readonly string dir = Path.Combine(Path.GetTempPath(), "luatests_" + Guid.NewGuid().ToString("N"));
   readonly LuaEnv env;
 
   public LuaTests()
   {
-    EngineHost.Reset();
-    Directory.CreateDirectory(dir);
-    Application.persistentDataPath = dir;
     Application.streamingAssetsPath = dir;
     DESEncrypt.Init();
     env = LuaManager.Instance.luaEnv;
   }
 
-  public void Dispose()
+  public override void Dispose()
   {
-    EngineHost.Reset();
+    base.Dispose();
     Config.Load();
-    Directory.Delete(dir, true);
   }
 
   // A bundle as the engine stand-in reads it: a ZIP of one entry, after DESEncrypt.
   void WriteLuaBundle(string bundle, string entry, string code)
   {
-    MemoryStream ms = new MemoryStream();
-    using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) {
-      using (Stream s = zip.CreateEntry(entry).Open()) s.Write(Encoding.UTF8.GetBytes(code));
-    }
     string path = Path.Combine(AssetBundleUtility.GetAssetBundleFolder(), bundle);
     Directory.CreateDirectory(Path.GetDirectoryName(path));
-    File.WriteAllBytes(path, DESEncrypt.DesEncrypt(ms.ToArray()));
+    File.WriteAllBytes(path, DESEncrypt.DesEncrypt(Zip(entry, code)));
   }
 
   void Run(string chunk)

@@ -2,20 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using NetFrameWork;
 using WebRequest = NetFrameWork.WebRequest;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 // Issue 6's jobs (async images, HTTP requests, voice upload and play, replays) against an
 // HttpListener on 127.0.0.1, then the rules they rest on.
 [Collection("engine")]
-public class MediaTests : IDisposable
+public class MediaTests : EngineTest
 {
-  readonly string dir = Path.Combine(Path.GetTempPath(), "media_" + Guid.NewGuid().ToString("N"));
   readonly HttpListener http = new HttpListener();
   readonly string host;
   readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
@@ -25,54 +23,33 @@ public class MediaTests : IDisposable
 
   public MediaTests()
   {
-    EngineHost.Reset();
-    Application.persistentDataPath = dir;
-    Directory.CreateDirectory(dir);
-    TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-    probe.Start();
-    host = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-    probe.Stop();
-    http.Prefixes.Add(host + "/");
-    http.Start();
-    ThreadPool.QueueUserWorkItem(_ => Serve());
-    Application.logMessageReceived += OnLog;
+    host = Serve(http, Answer);
+    Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("event ")) events.Add(text.Substring(6)); };
   }
 
-  public void Dispose()
+  public override void Dispose()
   {
-    Application.logMessageReceived -= OnLog;
     LuaManager.s_luaEvent = null;
     if (lua != null) lua.Dispose();
     http.Stop();
-    EngineHost.Reset();
-    Directory.Delete(dir, true);
-  }
-
-  void OnLog(string text, string stack, LogType type)
-  {
-    if (text.StartsWith("event ")) events.Add(text.Substring(6));
+    base.Dispose();
   }
 
   // Files by path; /echo answers with the method, query and body; anything else is a 404.
-  void Serve()
+  void Answer(HttpListenerContext ctx)
   {
-    try {
-      while (true) {
-        HttpListenerContext ctx = http.GetContext();
-        MemoryStream body = new MemoryStream();
-        ctx.Request.InputStream.CopyTo(body);
-        byte[] reply;
-        if (ctx.Request.HttpMethod == "POST") posted = ctx.Request.ContentType + "\n\n" + Encoding.Latin1.GetString(body.ToArray());
-        if (ctx.Request.Url.AbsolutePath == "/echo")
-          reply = Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + " " + ctx.Request.Url.Query + " " + Encoding.UTF8.GetString(body.ToArray()));
-        else if (!files.TryGetValue(ctx.Request.Url.AbsolutePath, out reply)) {
-          ctx.Response.StatusCode = 404;
-          reply = new byte[0];
-        }
-        ctx.Response.OutputStream.Write(reply, 0, reply.Length);
-        ctx.Response.Close();
-      }
-    } catch (Exception) { }
+    MemoryStream body = new MemoryStream();
+    ctx.Request.InputStream.CopyTo(body);
+    byte[] reply;
+    if (ctx.Request.HttpMethod == "POST") posted = ctx.Request.ContentType + "\n\n" + Encoding.Latin1.GetString(body.ToArray());
+    if (ctx.Request.Url.AbsolutePath == "/echo")
+      reply = Encoding.UTF8.GetBytes(ctx.Request.HttpMethod + " " + ctx.Request.Url.Query + " " + Encoding.UTF8.GetString(body.ToArray()));
+    else if (!files.TryGetValue(ctx.Request.Url.AbsolutePath, out reply)) {
+      ctx.Response.StatusCode = 404;
+      reply = new byte[0];
+    }
+    ctx.Response.OutputStream.Write(reply, 0, reply.Length);
+    ctx.Response.Close();
   }
 
   // Lua's onevent logs each event as "event a b c".
@@ -83,11 +60,6 @@ public class MediaTests : IDisposable
       local t = {} for i = 1, select('#', ...) do t[i] = tostring((select(i, ...))) end
       CS.UnityEngine.Debug.Log('event ' .. table.concat(t, ' ')) end");
     LuaManager.s_luaEvent = lua.Global.Get<XLua.LuaFunction>("onevent");
-  }
-
-  static void StepUntil(Func<bool> done)
-  {
-    for (int i = 0; i < 500 && !done(); i++) { EngineHost.Step(); Thread.Sleep(10); }
   }
 
   static byte[] Png(int w, int h)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,24 +8,21 @@ using System.Threading;
 using NetFrameWork;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 using S = NetFrameWork.ENetConnectState;
 
 // TCP through NetSystem and NetInterface against the game server stand-in, and the rules under it:
 // the handshake checks, the state events, the framing with the wait lists.
 [Collection("engine")]
-public class NetTests : IDisposable
+public class NetTests : EngineTest
 {
   readonly GameServer server = new GameServer();
   readonly int port;
   readonly List<S> states = new List<S>();
   readonly NetStateEvent onState;
-  readonly string data = Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N"));
 
   public NetTests()
   {
-    EngineHost.Reset();
-    Application.persistentDataPath = data;
-    Directory.CreateDirectory(data);
     port = server.Start(0);
     new GameObject("NetSystem").AddComponent<NetSystem>();
     EngineHost.Step();
@@ -35,24 +31,12 @@ public class NetTests : IDisposable
     NetInterface.Instance.RegisterStateEvent(onState);
   }
 
-  public void Dispose()
+  public override void Dispose()
   {
     NetInterface.Instance.UnregisterStateEvent(onState);
     NetSystem.Instance.CloseConnect();
     server.Stop();
-    EngineHost.Reset();
-    Directory.Delete(data, true);
-  }
-
-  static void StepUntil(Func<bool> done)
-  {
-    Stopwatch sw = Stopwatch.StartNew();
-    while (!done() && sw.ElapsedMilliseconds < 5000)
-    {
-      EngineHost.Step();
-      Thread.Sleep(1);
-    }
-    Assert.True(done());
+    base.Dispose();
   }
 
   void Connect(string host, int toPort)
@@ -71,7 +55,7 @@ public class NetTests : IDisposable
     NetInterface.Instance.RegisterNetMessage(8, g => got.Add(string.Join(" ", NetInterface.ReadUByte(),
       NetInterface.ReadInt32(), NetInterface.ReadString(), NetInterface.ReadFloat(), NetInterface.IsReceiveEnd)));
     NetInterface.Instance.RegisterNetMessage(9, g => got.Add(NetInterface.ReadUByte() + " " + NetInterface.ReadRecordClipData(1)));
-    string clip = Path.Combine(data, "clip.mp3");
+    string clip = Path.Combine(dir, "clip.mp3");
     File.WriteAllBytes(clip, Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray());
     foreach (string host in new[] { "127.0.0.1", "localhost" })
     {
@@ -188,11 +172,7 @@ public class NetTests : IDisposable
       EngineHost.Step();
     Assert.Equal(new[] { S.ConnectOK, S.ConnectHandshakeOK }, states);
 
-    TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-    free.Start();
-    int freePort = ((IPEndPoint)free.LocalEndpoint).Port;
-    free.Stop();
-    Connect("127.0.0.1", freePort);
+    Connect("127.0.0.1", FreePort());
     Assert.Equal(new[] { S.ConnectError }, states);
     Connect(new string('x', 300), port); // cannot resolve, asks no name server
     Assert.Equal(new[] { S.DnsError }, states);

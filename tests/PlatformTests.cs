@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,11 +6,12 @@ using PlatformWork;
 using UnityEngine;
 using XLua;
 using Xunit;
+using static TestSupport;
 
 // The Lua surface of issue 9: MultiPlatform against the Android stand-in (Lua plays the native side
 // through UnitySendMessage), PointerButton and the Armature through their wrappers, BackgroundLoader.
 [Collection("engine")]
-public class PlatformTests : IDisposable
+public class PlatformTests : EngineTest
 {
   const string Prelude = @"
 mp = CS.PlatformWork.MultiPlatform.Instance
@@ -22,25 +22,21 @@ function send(obj, method, msg)
 end
 ";
 
-  readonly string dir = Path.Combine(Path.GetTempPath(), "platform-" + Guid.NewGuid().ToString("N"));
   readonly LuaEnv env = new LuaEnv();
 
   public PlatformTests()
   {
-    EngineHost.Reset();
-    Application.persistentDataPath = dir;
     GameObject camera = new GameObject("Main Camera");
     camera.tag = "MainCamera";
     MultiPlatform.Instance = camera.AddComponent<MultiPlatform>();
     env.DoString(Prelude);
   }
 
-  public void Dispose()
+  public override void Dispose()
   {
     LuaManager.s_luaEvent = null;
-    EngineHost.Reset();
+    base.Dispose();
     env.Dispose();
-    if (Directory.Exists(dir)) Directory.Delete(dir, true);
   }
 
   object Lua(string chunk) { return env.DoString(chunk).FirstOrDefault(); }
@@ -111,7 +107,6 @@ send('Init', 'onReceivePlatformMessage', 'push')");
   [Fact]
   public void FileMembersAnswerFromTheDataFolders()
   {
-    Directory.CreateDirectory(dir);
     File.WriteAllText(dir + "/five.txt", "12345");
     object[] r = env.DoString(@"local d = CS.UnityEngine.Application.persistentDataPath
 return mp:GetFileSize(d .. '/five.txt'), mp:GetFileSize(d .. '/none.txt'), mp:GetPersistentDataPath('a.txt'),
@@ -162,7 +157,7 @@ return table.unpack(r, 1, 12)");
 local Thread = CS.System.Threading.Thread
 return CS.BackgroundLoader.Instance:StartLoad(function() worker = Thread.CurrentThread.ManagedThreadId; Thread.Sleep(50) end,
   function(key) done = key .. ' ' .. Thread.CurrentThread.ManagedThreadId .. ' ' .. tostring(worker) end)"));
-    for (int i = 0; i < 500 && Lua("return done") == null; i++) { EngineHost.Step(); Thread.Sleep(5); }
+    StepUntil(() => Lua("return done") != null);
     string[] done = ((string)Lua("return done")).Split(' ');
     Assert.True(long.Parse(done[0]) > 0);
     Assert.Equal(main.ToString(), done[1]);

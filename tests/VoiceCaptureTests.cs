@@ -5,19 +5,8 @@ using UnityEngine;
 using Xunit;
 
 [Collection("engine")]
-public class VoiceCaptureTests : IDisposable
+public class VoiceCaptureTests : EngineTest
 {
-  readonly string dir = Path.Combine(Path.GetTempPath(), "voice_" + Guid.NewGuid().ToString("N"));
-
-  public VoiceCaptureTests()
-  {
-    EngineHost.Reset();
-    Application.persistentDataPath = dir;
-    Directory.CreateDirectory(dir);
-  }
-
-  public void Dispose() { EngineHost.Reset(); Directory.Delete(dir, true); }
-
   static float[] Sine(int n)
   {
     float[] samples = new float[n];
