@@ -4,8 +4,6 @@ namespace NetFrameWork
     public interface ICryptEncoder
     {
         bool SetPublicKey(byte[] key, int iLength);
-        float GetMaxMulti();
-        bool CanUseSameBuff();
         int Encode(byte[] pBuff, int nLen);
         int Encode(byte[] pDes, int nDesLen, byte[] pSrc, int nSrcLen);
     }
@@ -14,8 +12,6 @@ namespace NetFrameWork
     public interface ICryptDecoder
     {
         int GetPublicKey(byte[] bBuffer);
-        float GetMaxMulti();
-        bool CanUseSameBuff();
         int Decode(byte[] pBuff, int nLen);
         int Decode(byte[] pDes, int nDesLen, byte[] pSrc, int nSrcLen);
     }
