@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): the Android Java bridge, with no Java behind it.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +6,7 @@ namespace UnityEngine
   /// Every call is kept in calls and answers the default value (a new object where one is asked
   /// for). UnityPlayer.UnitySendMessage(objectName, method, message) is how native code answers:
   /// it reaches GameObject.Find(objectName).SendMessage(method, message).
-  public class AndroidJavaObject : IDisposable
+  public class AndroidJavaObject
   {
     /// Every call, constructor and static field read, in order: Java class name, method or field, arguments.
     public static readonly List<(string className, string method, object[] args)> calls = new List<(string, string, object[])>();
@@ -32,7 +31,6 @@ namespace UnityEngine
         else target.SendMessage((string)args[1], args[2]);
       }
     }
-    public void Dispose() { }
 
     void Record(string method, object[] args) { lock (calls) calls.Add((className, method, args ?? new object[0])); }
     static T Default<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object", true) : default(T); }

@@ -52,7 +52,6 @@ namespace UnityEngine
     public static void Log(object message) { Write(LogType.Log, message, null); }
     public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
     public static void LogError(object message) { Write(LogType.Error, message, null); }
-    public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
     public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? string.Empty); }
 
     static void Write(LogType type, object message, string stackTrace)

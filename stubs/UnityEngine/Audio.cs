@@ -50,7 +50,6 @@ namespace UnityEngine
     public float volume { get; set; } = 1f;
     public float panStereo { get; set; }
     public float spatialBlend { get; set; }
-    public bool isPlaying { get { return false; } }
 
     public void Play() { }
   }

@@ -26,17 +26,7 @@ namespace UnityEngine
     public static void DestroyImmediate(Object obj) { if (!ReferenceEquals(obj, null)) obj.DestroyNow(); }
 
     /// A GameObject is copied with its components (fields copied) and children, named "(Clone)".
-    public static Object Instantiate(Object original)
-    {
-      if (original is GameObject) return ((GameObject)original).Clone();
-      Component c = original as Component;
-      if (c != null) return c.gameObject.Clone().m_components[c.gameObject.m_components.IndexOf(c)];
-      Object o = original.CloneObject();
-      o.m_destroyed = false;
-      o.name = original.name + "(Clone)";
-      return o;
-    }
-    public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+    public static Object Instantiate(Object original) { return ((GameObject)original).Clone(); }
 
     internal Object CloneObject() { return (Object)MemberwiseClone(); }
     internal virtual void DestroyNow() { m_destroyed = true; }
@@ -55,9 +45,6 @@ namespace UnityEngine
   {
     public GameObject gameObject { get; internal set; }
     public Transform transform { get { return ReferenceEquals(gameObject, null) ? null : gameObject.transform; } }
-    public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-    public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-    public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
     internal override void DestroyNow()
     {
@@ -141,7 +128,6 @@ namespace UnityEngine
     public bool activeSelf { get; private set; } = true;
     public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name)
     {
       this.name = name;
@@ -267,7 +253,6 @@ namespace UnityEngine
     public int childCount { get { return m_children.Count; } }
     public Transform parent { get; internal set; }
     public Transform GetChild(int index) { return m_children[index]; }
-    public void SetParent(Transform parent) { SetParent(parent, true); }
     /// There are no positions here, so worldPositionStays changes nothing.
     public void SetParent(Transform parent, bool worldPositionStays)
     {

@@ -23,20 +23,17 @@ namespace UnityEngine
   public struct Vector4
   {
     public float x, y, z, w;
-    public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
   }
 
   public struct Quaternion
   {
     public float x, y, z, w;
-    public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
   }
 
   public struct Color
   {
     public float r, g, b, a;
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-    public Color(float r, float g, float b) : this(r, g, b, 1f) { }
   }
 
   public struct Color32

@@ -32,12 +32,9 @@ namespace UnityEngine
 
   public class Texture2D : Texture
   {
-    public TextureFormat format { get; private set; }
-
     public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
     public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
     {
-      format = textureFormat;
       Resize(width, height);
     }
 
@@ -60,22 +57,16 @@ namespace UnityEngine
       data[i + 3] = ToByte(color.a);
     }
 
-    public Color[] GetPixels() { return GetPixels(0, 0, width, height); }
-    public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+    public Color[] GetPixels()
     {
-      Color[] colors = new Color[blockWidth * blockHeight];
-      for (int j = 0; j < blockHeight; j++)
-        for (int i = 0; i < blockWidth; i++)
-          colors[j * blockWidth + i] = GetPixel(x + i, y + j);
+      Color[] colors = new Color[width * height];
+      for (int i = 0; i < colors.Length; i++) colors[i] = GetPixel(i % width, i / width);
       return colors;
     }
 
-    public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
-    public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+    public void SetPixels(Color[] colors)
     {
-      for (int j = 0; j < blockHeight; j++)
-        for (int i = 0; i < blockWidth; i++)
-          SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+      for (int i = 0; i < colors.Length && i < width * height; i++) SetPixel(i % width, i / width, colors[i]);
     }
 
     public void Apply() { }

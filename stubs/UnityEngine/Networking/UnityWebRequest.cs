@@ -28,7 +28,6 @@ namespace UnityEngine.Networking
     /// No connection, timed out or aborted.
     public bool isNetworkError { get { return isDone && job.error != null; } }
     public bool isHttpError { get { return isDone && job.error == null && job.status >= 400; } }
-    public long responseCode { get { return job == null ? 0 : job.status; } }
 
     public string error
     {
