@@ -28,8 +28,6 @@ namespace NAudio.Lame
     [DllImport(Lib)] static extern int lame_close(IntPtr gfp);
 
     readonly Stream output;
-    readonly bool ownsOutput;
-    readonly long start;
     readonly int blockAlign;
     readonly byte[] pcm = new byte[1 << 16];
     readonly short[] samples = new short[1 << 15];
@@ -38,22 +36,10 @@ namespace NAudio.Lame
     IntPtr lame;
 
     public LameMP3FileWriter(string outFileName, WaveFormat format, LAMEPreset quality)
-      : this(new FileStream(outFileName, FileMode.Create, FileAccess.Write), format, quality, true) { }
-
-    public LameMP3FileWriter(Stream outStream, WaveFormat format, LAMEPreset quality)
-      : this(outStream, format, quality, false) { }
-
-    LameMP3FileWriter(Stream outStream, WaveFormat format, LAMEPreset quality, bool ownsOutput)
     {
-      output = outStream;
-      this.ownsOutput = ownsOutput;
-      if (format.BitsPerSample != 16 || format.Channels < 1 || format.Channels > 2) {
-        if (ownsOutput)
-          outStream.Dispose();
+      if (format.BitsPerSample != 16 || format.Channels < 1 || format.Channels > 2)
         throw new ArgumentException("MP3 encoding takes 16-bit PCM, mono or stereo: " + format);
-      }
       blockAlign = 2 * format.Channels;
-      start = output.CanSeek ? output.Position : 0;
       lame = lame_init();
       lame_set_in_samplerate(lame, format.SampleRate);
       lame_set_num_channels(lame, format.Channels);
@@ -61,10 +47,9 @@ namespace NAudio.Lame
       if (lame_init_params(lame) < 0) {
         lame_close(lame);
         lame = IntPtr.Zero;
-        if (ownsOutput)
-          outStream.Dispose();
         throw new ArgumentException("LAME does not take this format: " + format);
       }
+      output = new FileStream(outFileName, FileMode.Create, FileAccess.Write);
     }
 
     public override bool CanRead { get { return false; } }
@@ -104,7 +89,7 @@ namespace NAudio.Lame
       Buffer.BlockCopy(pcm, used, pcm, 0, pcmBytes);
     }
 
-    /// Ends the MP3 and fills in its VBR header when the output can seek.
+    /// Ends the MP3, fills in its VBR header at the start of the file and closes it.
     protected override void Dispose(bool disposing)
     {
       try {
@@ -114,19 +99,16 @@ namespace NAudio.Lame
           if (n > 0)
             output.Write(mp3, 0, n);
           int tag = (int)lame_get_lametag_frame(lame, mp3, (UIntPtr)mp3.Length);
-          if (tag > 0 && output.CanSeek) {
-            long end = output.Position;
-            output.Position = start;
+          if (tag > 0) {
+            output.Position = 0;
             output.Write(mp3, 0, tag);
-            output.Position = end;
           }
-          output.Flush();
         }
       } finally {
         if (lame != IntPtr.Zero)
           lame_close(lame);
         lame = IntPtr.Zero;
-        if (disposing && ownsOutput)
+        if (disposing)
           output.Dispose();
         base.Dispose(disposing);
       }

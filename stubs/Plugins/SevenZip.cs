@@ -17,10 +17,7 @@ namespace SevenZip
     EndMarker
   }
 
-  public interface ICodeProgress
-  {
-    void SetProgress(long inSize, long outSize);
-  }
+  public interface ICodeProgress { }
 }
 
 namespace SevenZip.Compression.LZMA
@@ -65,9 +62,10 @@ namespace SevenZip.Compression.LZMA
     }
 
     /// Encodes inSize bytes (all that is left when -1) of inStream onto outStream, leaving it open.
+    /// No caller asks for progress: none is reported.
     public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
     {
-      long start = outStream.Position, read = 0;
+      long read = 0;
       LzmaEncoderProperties properties = new LzmaEncoderProperties(endMarker, dictionarySize, numFastBytes);
       using (LzmaStream lzma = new LzmaStream(properties, false, new KeepOpenStream(outStream))) {
         byte[] buffer = new byte[1 << 16];
@@ -78,8 +76,6 @@ namespace SevenZip.Compression.LZMA
           read += n;
         }
       }
-      if (progress != null)
-        progress.SetProgress(read, outStream.Position - start);
     }
 
     /// Lets LzmaStream dispose its output without closing the caller's stream.
@@ -109,19 +105,12 @@ namespace SevenZip.Compression.LZMA
       decoder.SetDecoderProperties(properties);
     }
 
-    /// outSize -1: the data ends with an end marker.
+    /// outSize -1: the data ends with an end marker. No progress is reported.
     public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
     {
       if (outSize == 0)
         return; // SharpCompress takes an empty stream without end marker for bad data
-      decoder.Code(inStream, outStream, inSize, outSize, progress == null ? null : new Progress(progress));
-    }
-
-    class Progress : SharpCompress.Compressors.LZMA.ICodeProgress
-    {
-      readonly SevenZip.ICodeProgress target;
-      public Progress(SevenZip.ICodeProgress target) { this.target = target; }
-      public void SetProgress(long inSize, long outSize) { target.SetProgress(inSize, outSize); }
+      decoder.Code(inStream, outStream, inSize, outSize, null);
     }
   }
 }
