@@ -73,7 +73,6 @@ namespace XLua.LuaDLL
 
     public static int lua_upvalueindex(int i) { return LUA_REGISTRYINDEX - i; }
     public static void lua_pop(IntPtr L, int n) { lua_settop(L, -n - 1); }
-    public static void lua_insert(IntPtr L, int idx) { lua_rotate(L, idx, 1); }
     public static void lua_newtable(IntPtr L) { lua_createtable(L, 0, 0); }
     public static bool lua_isnil(IntPtr L, int idx) { return lua_type(L, idx) == LuaTypes.LUA_TNIL; }
     public static bool lua_toboolean(IntPtr L, int idx) { return lua_toboolean_(L, idx) != 0; }
