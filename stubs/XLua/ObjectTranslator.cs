@@ -444,22 +444,17 @@ return wrap, fin_obj, fin_cls, function(t, k) return t[k] end, function(t, k, v)
 
     // ---- types ----
 
-    int GetMeta(IntPtr L, Type t)
-    {
-      int r;
-      if (!metas.TryGetValue(t, out r)) {
-        Bind(L, t);
-        r = metas[t];
-      }
-      return r;
-    }
+    int GetMeta(IntPtr L, Type t) { return GetBound(L, t, metas); }
 
-    int GetClass(IntPtr L, Type t)
+    int GetClass(IntPtr L, Type t) { return GetBound(L, t, classes); }
+
+    // The reference of t's metatable or class table, binding t on first use.
+    int GetBound(IntPtr L, Type t, Dictionary<Type, int> refs)
     {
       int r;
-      if (!classes.TryGetValue(t, out r)) {
+      if (!refs.TryGetValue(t, out r)) {
         Bind(L, t);
-        r = classes[t];
+        r = refs[t];
       }
       return r;
     }
