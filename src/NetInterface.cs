@@ -374,7 +374,7 @@ internal class NetInterface
     public static UInt64 ReadLoginAccount()
     {
         UInt64 val = 0;
-        NetPacketMessage.Send.Serializer.Serialize(ref val);
+        NetPacketMessage.Receive.Serializer.Serialize(ref val);
         return val;
     }
 

@@ -195,7 +195,7 @@ public class StringUtility
         int ipos = SkipSpaceChar(p, iBegin, iEnd);
         // The 0x prefix is optional, and digits are always read as hex, so "10" gives 16. Reading
         // stops at the first non-hex character.
-        if (p[ipos] == '0' && ((p[ipos + 1] == 'x') || (p[ipos + 1] == 'X')))
+        if (p[ipos] == '0' && ipos + 1 < iEnd && ((p[ipos + 1] == 'x') || (p[ipos + 1] == 'X')))
         {
             // 跳过0x前缀
             ipos += 2;

@@ -53,7 +53,7 @@ public class NetTests : EngineTest
     NetInterface.Instance.RegisterNetMessage(7, g => got.Add(string.Join(" ", NetInterface.ReadUByte(),
       NetInterface.ReadLong(), NetInterface.ReadBool(), NetInterface.ReadString(), NetInterface.ReadCharArray(8), NetInterface.IsReceiveEnd)));
     NetInterface.Instance.RegisterNetMessage(8, g => got.Add(string.Join(" ", NetInterface.ReadUByte(),
-      NetInterface.ReadInt32(), NetInterface.ReadString(), NetInterface.ReadFloat(), NetInterface.IsReceiveEnd)));
+      NetInterface.ReadInt32(), NetInterface.ReadString(), NetInterface.ReadFloat(), NetInterface.ReadLoginAccount(), NetInterface.IsReceiveEnd)));
     NetInterface.Instance.RegisterNetMessage(9, g => got.Add(NetInterface.ReadUByte() + " " + NetInterface.ReadRecordClipData(1)));
     string clip = Path.Combine(dir, "clip.mp3");
     File.WriteAllBytes(clip, Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray());
@@ -69,6 +69,7 @@ public class NetTests : EngineTest
       NetInterface.AppendInt32(-5);
       NetInterface.AppendString("wörld");
       NetInterface.WriteFloat(1.5f);
+      NetInterface.AppendLoginAccount("12345678901");
       NetInterface.EndSend();
       NetInterface.BeginSend();
       NetInterface.AppendUInt8(9);
@@ -76,7 +77,7 @@ public class NetTests : EngineTest
       NetInterface.WriteRecordClipData(1, clip);
       NetInterface.EndSend();
       StepUntil(() => got.Count == 3);
-      Assert.Equal(new[] { "3 42 True héllo abc True", "4 -5 wörld 1.5 True" }, got.Take(2));
+      Assert.Equal(new[] { "3 42 True héllo abc True", "4 -5 wörld 1.5 12345678901 True" }, got.Take(2));
       string path = got[2].Substring(2);
       Assert.NotEqual(clip, path);
       Assert.Equal(File.ReadAllBytes(clip), File.ReadAllBytes(path));

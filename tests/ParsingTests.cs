@@ -27,6 +27,7 @@ public class ParsingTests
     Assert.Equal(-7, ToInt("  -7"));
     Assert.Equal(0, ToInt("+5"));
     Assert.Equal(16u, StringUtility.ToUInt("10", 0, 2));
+    Assert.Equal(0u, StringUtility.ToUInt("0", 0, 1));
     Assert.Equal(0xABu, StringUtility.ToUInt("0xabz", 0, 5));
     Assert.Equal(-12.25f, StringUtility.ToFloat("-12.25", 0, 6));
   }
