@@ -14,13 +14,7 @@ public class AssetBundleUtility
 
     public static string GetPlatformName(RuntimePlatform platform)
     {
-        switch (platform)
-        {
-            case RuntimePlatform.Android:
-                return "Android";
-            default:
-                return platform.ToString();
-        }
+        return platform.ToString();
     }
 
     public static string GetCurrentPlatformName()

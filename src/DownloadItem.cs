@@ -39,8 +39,8 @@ public abstract class DownloadItem : MonoBehaviour
         FileTool.CreateDirectory(m_saveFilePath);
     }
 
-    public abstract float GetProcess();
-    public abstract long GetCurrentLength();
-    public abstract long GetLength();
-    public abstract void Destroy();
+    public virtual float GetProcess() { return 0; }
+    public virtual long GetCurrentLength() { return 0; }
+    public virtual long GetLength() { return 0; }
+    public virtual void Destroy() { }
 }

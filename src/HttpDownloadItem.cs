@@ -17,7 +17,6 @@ public class HttpDownloadItem : DownloadItem
 
     public override void StartDownload(Action callback)
     {
-        base.StartDownload(callback);
         StartCoroutine(Download(callback));
     }
 
@@ -35,33 +34,6 @@ public class HttpDownloadItem : DownloadItem
         }
         m_saveFilePath = string.Format("{0}/{1}", m_savePath, AssetBundleUtility.GetMd5ByUrl(m_srcUrl));
         FileTool.CreatFile(m_saveFilePath, m_webRequest.downloadHandler.data);
-        if (callback != null)
-        {
-            callback();
-        }
-    }
-
-    public override float GetProcess()
-    {
-        return m_webRequest != null ? m_webRequest.downloadProgress : 0;
-    }
-
-    public override long GetCurrentLength()
-    {
-        return m_webRequest != null ? (long)m_webRequest.downloadedBytes : 0;
-    }
-
-    public override long GetLength()
-    {
-        return 0;
-    }
-
-    public override void Destroy()
-    {
-        if (m_webRequest != null)
-        {
-            m_webRequest.Dispose();
-            m_webRequest = null;
-        }
+        callback();
     }
 }

@@ -37,10 +37,6 @@ public class IOManager : MonoBehaviour
 
     public byte[] ReadFile(string file)
     {
-        if (!File.Exists(file))
-        {
-            return null;
-        }
         return File.ReadAllBytes(file);
     }
 

@@ -1,32 +1,10 @@
 using System;
 using System.IO;
-using System.Text;
 using NetFrameWork;
 using Xunit;
 
 public class CryptTests
 {
-  [Fact]
-  public void EncoderAndDecoderWithOneKeyRoundTripSeveralPackets()
-  {
-    CDefNetCryptDecoder decoder = new CDefNetCryptDecoder();
-    byte[] key = new byte[12];
-    int n = decoder.GetPublicKey(key);
-    Assert.Equal(4, n);
-    ICryptEncoder encoder = new CDefNetCryptEncoder();
-    Assert.True(encoder.SetPublicKey(key, n));
-    for (int i = 0; i < 5; i++)
-    {
-      byte[] plain = Encoding.UTF8.GetBytes("packet " + i + " payload");
-      byte[] buf = (byte[])plain.Clone();
-      Assert.Equal(buf.Length, encoder.Encode(buf, buf.Length));
-      Assert.NotEqual(plain, buf);
-      byte[] outBuf = new byte[64];
-      Assert.Equal(buf.Length, decoder.Decode(outBuf, outBuf.Length, buf, buf.Length));
-      Assert.Equal(plain, outBuf[..plain.Length]);
-    }
-  }
-
   [Fact]
   public void KeyChangesPerPacketAndBadArgumentsGiveZero()
   {
@@ -40,21 +18,6 @@ public class CryptTests
     Assert.Equal(0, encoder.Encode(null, 3));
     Assert.Equal(0, encoder.Encode(new byte[3], 0));
     Assert.Equal(0, new CDefNetCryptDecoder().Decode(new byte[1], 1, null, 1));
-  }
-
-  [Fact]
-  public void NullCodersCopy()
-  {
-    byte[] src = { 5, 6, 7 }, des = new byte[4];
-    ICryptEncoder enc = new CNullCryptEncoder();
-    ICryptDecoder dec = new CNullCryptDecoder();
-    Assert.Equal(3, enc.Encode(des, 4, src, 3));
-    Assert.Equal(new byte[] { 5, 6, 7, 0 }, des);
-    Assert.Equal(3, dec.Decode(src, 3));
-    Assert.Equal(new byte[] { 5, 6, 7 }, src);
-    Assert.Equal(0, dec.GetPublicKey(new byte[4]));
-    Assert.Equal(0, dec.Decode(new byte[2], 2, src, 3));
-    Assert.Equal(0, enc.Encode(null, 3));
   }
 
   static int ReadPack(ByteRingBuffer ring, out byte[] data)

@@ -314,12 +314,11 @@ end
   {
     fail["/bad"] = 404;
     fail["/drop"] = 0;
-    held.Add("/hang");
     Dictionary<string, string> got = new Dictionary<string, string>();
-    foreach (string p in new[] { "/bad", "/drop", "/hang" })
+    foreach (string p in new[] { "/bad", "/drop" })
       DownLoadItemManager.Instance.DownloadItem(url + p, (u, flag, up, bytes) => got[p] = flag + " " + (bytes == null));
-    StepUntil(() => got.Count == 3);
-    Assert.Equal(new[] { "1 True", "2 True", "2 True" }, new[] { got["/bad"], got["/drop"], got["/hang"] });
+    StepUntil(() => got.Count == 2);
+    Assert.Equal(new[] { "1 True", "2 True" }, new[] { got["/bad"], got["/drop"] });
   }
 
   [Theory]

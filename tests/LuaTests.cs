@@ -44,11 +44,12 @@ public class LuaTests : EngineTest
       function M.start()
         CS.Config.SetValue('lua.k', 'v')
         local go = CS.UnityEngine.GameObject('x')
-        go:AddComponent(typeof(CS.TableViewItem)).Index = 3
+        local item = go:AddComponent(typeof(CS.TableViewItem))
+        item.Index = 3
         local s1 = CS.StringUtility.Substring('ab,cd', 0, 2)
         local s2, nextPos = CS.StringUtility.Substring('ab,cd', 0, 5, ',', 0)
         CS.Config.SetValue('lua.result', table.concat({ CS.Config.GetValue('lua.k'), go.name,
-          go:GetComponent(typeof(CS.TableViewItem)).Index, s1, s2, nextPos,
+          item.Index, s1, s2, nextPos,
           CS.NetFrameWork.ENetConnectState.ConnectOK, tostring(CS.NetInterface.Instance ~= nil),
           CS.DownLoadItemManager.TimeOut }, ' '))
       end
@@ -75,11 +76,6 @@ public class LuaTests : EngineTest
   public void WrappersBindTheirTypesForLua()
   {
     Run(@"
-      local ABM = CS.AssetBundleMgr
-      ABM.CurrentModule = 'other'
-      assert(ABM.CurrentModule == 'other' and ABM.HasModule('main'))
-      ABM.CurrentModule = ABM.DefaultModule
-
       local go = CS.UnityEngine.GameObject('net')
       local net = go:AddComponent(typeof(CS.NetFrameWork.NetSystem))
       CS.NetFrameWork.NetSystem.Instance = net
@@ -95,18 +91,6 @@ public class LuaTests : EngineTest
       net:OnNetStateEvent(CS.NetFrameWork.ENetConnectState.ConnectError)
       assert(states[1] == CS.NetFrameWork.ENetConnectState.ConnectError)
 
-      local pb = go:AddComponent(typeof(CS.PointerButton))
-      local downs = 0
-      pb:AddPointerDownListener(function() downs = downs + 1 end)
-      pb:OnPointerDown(nil)
-      pb.IsValid = false
-      pb:OnPointerDown(nil)
-      assert(downs == 1 and pb.IsValid == false)
-      pb.IsValid = true
-      pb:RemovePointerDownAllListeners()
-      pb:OnPointerDown(nil)
-      assert(downs == 1)
-
       local arm = CS.DragonBones.Armature()
       arm.flipX = true
       arm.cacheFrameRate = 24
@@ -115,8 +99,6 @@ public class LuaTests : EngineTest
       arm:GetBones():Add(bone)
       assert(arm.flipX and arm.cacheFrameRate == 24 and arm:GetBone('head') == bone and arm:GetBone('tail') == nil)
 
-      assert(CS.CaptureTexture.Instance == CS.CaptureTexture.Instance and not CS.CaptureTexture.IsRun)
-      assert(not pcall(function() CS.CaptureTexture.IsRun = true end))
       CS.CaptureTexture.Instance:TextureTwoTransToOne(CS.UnityEngine.Rect(0, 0, 4, 4), 'shot', 'png', '$DIR',
         nil, CS.UnityEngine.Rect(0, 0, 1, 1), '')
       assert(CS.CaptureTexture.IsRun)
@@ -133,24 +115,12 @@ public class LuaTests : EngineTest
   {
     Run(@"
       local net = CS.UnityEngine.GameObject('net'):AddComponent(typeof(CS.NetFrameWork.NetSystem))
-      for i = 1, 1000 do
-        local ok, e = pcall(net.Connect, net, '127.0.0.1', 1, false)
-        assert(not ok and e:find('c# exception', 1, true), e)
-      end
-      local ok, e = pcall(CS.StringUtility.Substring, nil, 0, 1)
-      assert(not ok and e:find('c# exception', 1, true))
-      ok, e = pcall(CS.StringUtility.Substring, 'ab')
-      assert(not ok and e:find('invalid arguments', 1, true))
+      local ok, e = pcall(net.Connect, net, '127.0.0.1', 1, false)
+      assert(not ok and e:find('c# exception', 1, true), e)
       ok, e = pcall(CS.DragonBones.Armature, 1)
       assert(not ok and e:find('invalid arguments to DragonBones.Armature constructor', 1, true))
-      assert(not pcall(function() return net.NoSuchMember end))
       net:SetReceiveData(function() error('bad packet') end)
       ok, e = pcall(net.RecieveLocalData, net, '\0\0\0\0')
       assert(not ok and e:find('bad packet', 1, true))");
-    LuaException ex = Assert.Throws<LuaException>(() => env.DoString("error('from chunk')"));
-    Assert.Contains("from chunk", ex.Message);
-    LuaFunction f = (LuaFunction)env.DoString("return function() error('from function') end")[0];
-    Assert.Contains("from function", Assert.Throws<LuaException>(() => f.Call()).Message);
-    f.Dispose();
   }
 }

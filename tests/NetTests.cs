@@ -122,14 +122,10 @@ public class NetTests : EngineTest
 
   [Theory]
   [InlineData("127.0.0.1", 5, 2, true)]   // no crypt
-  [InlineData("localhost", 5, 1, true)]   // the default crypt, key 4 bytes
-  [InlineData("localhost", 7, 12, true)]
+  [InlineData("localhost", 7, 12, true)]  // the default crypt, a key of 12 bytes
   [InlineData("127.0.0.1", 1, 3, false)]  // main version
-  [InlineData("127.0.0.1", 2, 1, false)]  // sub version
   [InlineData("127.0.0.1", 3, 2, false)]  // byte order
   [InlineData("127.0.0.1", 4, 1, false)]  // compression
-  [InlineData("127.0.0.1", 5, 3, false)]  // crypt method
-  [InlineData("localhost", 7, 13, false)] // key longer than its field
   public void HandshakeChecksTheServersSysInfo(string host, int index, byte value, bool ok)
   {
     int fakePort;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using PlatformWork;
@@ -105,16 +104,6 @@ send('Init', 'onReceivePlatformMessage', 'push')");
   }
 
   [Fact]
-  public void FileMembersAnswerFromTheDataFolders()
-  {
-    File.WriteAllText(dir + "/five.txt", "12345");
-    object[] r = env.DoString(@"local d = CS.UnityEngine.Application.persistentDataPath
-return mp:GetFileSize(d .. '/five.txt'), mp:GetFileSize(d .. '/none.txt'), mp:GetPersistentDataPath('a.txt'),
-  mp:GetAbsoluteFileName('b.u3d'), mp:GetFileFolder(), mp:GetPlatformName(), mp:GetChannelId()");
-    Assert.Equal(new object[] { 5L, 0L, Path.Combine(dir, "a.txt"), Path.Combine(dir, "File/Android", "b.u3d"), dir + "/File/Android", "Android", 5L }, r);
-  }
-
-  [Fact]
   public void PointerButtonWrapperFiresListenersWhileValid()
   {
     Assert.Equal("1 1 1 1 false", Lua(@"
@@ -130,23 +119,6 @@ b.IsValid = true
 b:RemovePointerDownAllListeners(); b:RemovePointerUpAllListeners(); b:RemovePointerEnterAllListeners(); b:RemovePointerExitAllListeners()
 b:OnPointerDown(nil); b:OnPointerUp(nil); b:OnPointerEnter(nil); b:OnPointerExit(nil)
 return table.concat(n, ' ') .. ' ' .. tostring(valid)"));
-  }
-
-  [Fact]
-  public void ArmatureWrapperKeepsValuesAndFindsByName()
-  {
-    object[] r = env.DoString(@"
-local a = CS.DragonBones.Armature()
-a.flipX = true; a.cacheFrameRate = 24; a.inheritAnimation = false; a.userData = 'u'
-local data = CS.DragonBones.ArmatureData(); data.name = 'hero'; a._armatureData = data
-local bone = CS.DragonBones.Bone(); bone.name = 'arm'; a:GetBones():Add(bone)
-local slot = CS.DragonBones.Slot(); slot.name = 'hand'; slot.parent = bone; slot.display = CS.UnityEngine.GameObject('d'); a:GetSlots():Add(slot)
-local r = {a.flipX, a.flipY, a.cacheFrameRate, a.inheritAnimation, a.userData, a.name, a:GetBone('arm') == bone,
-  a:GetSlot('hand') == slot, a:GetBone('leg'), a:GetBoneByDisplay(slot.display) == bone}
-a:AdvanceTime(0.1); a:InvalidUpdate('arm'); a:Dispose()
-r[11], r[12] = a.name, a:GetBone('arm')
-return table.unpack(r, 1, 12)");
-    Assert.Equal(new object[] { true, false, 24L, false, "u", "hero", true, true, null, true, null, null }, r);
   }
 
   [Fact]

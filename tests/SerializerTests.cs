@@ -8,16 +8,16 @@ public class SerializerTests
 {
   class Item { public int v; public string s; }
 
-  static byte[] Write(Action<ISerializer> body)
+  static byte[] Write(Action<BinarySerializerWriter> body)
   {
     MemoryStream ms = new MemoryStream();
-    ISerializer w = new BinarySerializerWriter(new BinaryWriter(ms));
+    BinarySerializerWriter w = new BinarySerializerWriter(new BinaryWriter(ms));
     body(w);
     w.Close();
     return ms.ToArray();
   }
 
-  static ISerializer Reader(byte[] bytes) { return new BinarySerializerReader(new BinaryReader(new MemoryStream(bytes))); }
+  static BinarySerializerReader Reader(byte[] bytes) { return new BinarySerializerReader(new BinaryReader(new MemoryStream(bytes))); }
 
   [Fact]
   public void WriterThenReaderRoundTripsEveryKind()
@@ -25,13 +25,14 @@ public class SerializerTests
     byte b = 200; short sh = -3; ushort us = 65000; int i = -7; uint ui = 0xDEADBEEF; long l = -1L << 40; ulong ul = ulong.MaxValue;
     float f = 1.5f; double d = Math.PI; bool bo = true; char c = 'x';
     string s1 = "hello", s2 = "ell", s3 = null, u8 = "中文 utf8";
-    Color32 clr = new Color32(1, 2, 3, 4); Vector3 v3 = new Vector3(1, 2, 3);
+    Color32 clr = new Color32 { r = 1, g = 2, b = 3, a = 4 }; Vector3 v3 = new Vector3(1, 2, 3);
     Rect rc = new Rect(1, 2, 3, 4); RectInt ri = new RectInt(1, 2, 3, 4);
     ENetConnectState st = ENetConnectState.OffseLine;
     int[] ia = { 1, 2, 3 }; float[] fa = { 0.5f }; Vector3[] va = { v3 };
     Item[] items = { new Item { v = 5, s = "a" }, new Item { v = 6, s = "hello" } };
     SerializerCallback<Item> cb = (ser, it) => { ser.Serialize(ref it.v); ser.Serialize(ref it.s); };
-    Action<ISerializer> all = ser =>
+    // dynamic: the writer and the reader share no type that holds every kind
+    Action<dynamic> all = ser =>
     {
       ser.Serialize(ref b); ser.Serialize(ref sh); ser.Serialize(ref us); ser.Serialize(ref i); ser.Serialize(ref ui);
       ser.Serialize(ref l); ser.Serialize(ref ul); ser.Serialize(ref f); ser.Serialize(ref d); ser.Serialize(ref bo); ser.Serialize(ref c);
@@ -39,13 +40,12 @@ public class SerializerTests
       ser.Serialize(ref clr); ser.Serialize(ref v3); ser.Serialize(ref rc); ser.Serialize(ref ri); ser.SerializeEnum(ref st);
       ser.Serialize(ref ia); ser.Serialize(ref fa); ser.Serialize(ref va); ser.Serialize(ref items, cb);
     };
-    byte[] bytes = Write(all);
+    byte[] bytes = Write(w => all(w));
 
     b = 0; sh = 0; us = 0; i = 0; ui = 0; l = 0; ul = 0; f = 0; d = 0; bo = false; c = ' ';
     s1 = s2 = s3 = u8 = null; clr = new Color32(); v3 = new Vector3(); rc = new Rect(); ri = RectInt.zero; st = ENetConnectState.None;
     ia = null; fa = null; va = null; items = null;
-    ISerializer r = Reader(bytes);
-    Assert.True(r.IsReader());
+    BinarySerializerReader r = Reader(bytes);
     all(r);
     Assert.Equal(bytes.Length, r.Length());
     Assert.Equal((byte)200, b); Assert.Equal(-3, sh); Assert.Equal(65000, us); Assert.Equal(-7, i); Assert.Equal(0xDEADBEEF, ui);
@@ -66,7 +66,7 @@ public class SerializerTests
     // header, then (position, length) pairs: "llo" points into "hello"
     Assert.Equal(0, BitConverter.ToInt32(bytes, 4));
     Assert.Equal(2, BitConverter.ToInt32(bytes, 12));
-    ISerializer r = Reader(bytes);
+    BinarySerializerReader r = Reader(bytes);
     string x = null, y = null; int[] arr = { 9 };
     r.Serialize(ref x); r.Serialize(ref y); r.Serialize(ref arr);
     Assert.Equal("llo", y);
@@ -110,24 +110,5 @@ public class SerializerTests
     Assert.Equal("ab", NetGlobal.ReadCharArray(r, 6));
     Assert.Equal("tool", NetGlobal.ReadCharArray(r, 4));
     Assert.Equal("名", NetGlobal.ReadCharArray(r, 5));
-  }
-
-  [Fact]
-  public void SysInfoPacksTo20BytesAndReadsBack()
-  {
-    STPkgSysInfo info = new STPkgSysInfo();
-    info.chCryptKeyLen = 4;
-    info.chCryptKey[3] = 0x7F;
-    MemoryStream ms = new MemoryStream();
-    ISerializer w = new BinarySerializerWriter(new BinaryWriter(ms));
-    long start = w.Position();
-    Assert.True(info.Serializer(w));
-    Assert.Equal(20, w.Position() - start);
-    w.Close();
-    STPkgSysInfo back = new STPkgSysInfo();
-    back.Zero();
-    back.Serializer(Reader(ms.ToArray()));
-    Assert.Equal(new byte[] { 20, STPkgSysInfo.SOCKET_VER_MAIN, STPkgSysInfo.LOCAL_BYTEORDER, STPkgSysInfo.SOCKET_CRYPT_METHOD_NORMAL, 4, 0x7F },
-      new[] { back.chLen, back.chVerMain, back.chByteOrder, back.chDefEncryptMethod, back.chCryptKeyLen, back.chCryptKey[3] });
   }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -25,11 +26,25 @@ public class VoiceCaptureTests : EngineTest
     return (double)total / mp3.Channels / mp3.SampleRate;
   }
 
-  static Texture2D Load(string path)
+  // RGBA rows top-down, as in the file.
+  static StbImageSharp.ImageResult Load(string path)
   {
+    return StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(path), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+  }
+
+  static Texture2D Texture(byte[] rgba, int w, int h)
+  {
+    MemoryStream ms = new MemoryStream();
+    new StbImageWriteSharp.ImageWriter().WritePng(rgba, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
     Texture2D tex = new Texture2D(1, 1);
-    Assert.True(tex.LoadImage(File.ReadAllBytes(path)));
+    Assert.True(tex.LoadImage(ms.ToArray()));
     return tex;
+  }
+
+  // The pixel at (x, y) counted from the bottom left, as the engine counts; RGBA from the low byte.
+  static uint Pixel(StbImageSharp.ImageResult image, int x, int y)
+  {
+    return BitConverter.ToUInt32(image.Data, ((image.Height - 1 - y) * image.Width + x) * 4);
   }
 
   [Fact]
@@ -66,25 +81,23 @@ public class VoiceCaptureTests : EngineTest
   public void CaptureMgrSavesScreenAndTexture()
   {
     CaptureMgr.CaptureByUnity("screen.png");
-    Texture2D screen = Load(dir + "/screen.png");
-    Assert.Equal(Screen.width, screen.width);
-    Assert.Equal(Screen.height, screen.height);
+    StbImageSharp.ImageResult screen = Load(dir + "/screen.png");
+    Assert.Equal(Screen.width, screen.Width);
+    Assert.Equal(Screen.height, screen.Height);
 
-    Texture2D tex = new Texture2D(5, 3);
-    for (int y = 0; y < 3; y++)
-      for (int x = 0; x < 5; x++) tex.SetPixel(x, y, new Color(x / 4f, y / 2f, 0.6f, (x + 1) / 5f));
-    Assert.True(CaptureMgr.SaveTextureToPNG(tex, dir + "/tex.png"));
-    Texture2D back = Load(dir + "/tex.png");
-    Assert.Equal(tex.width, back.width);
-    Assert.Equal(tex.GetPixels(), back.GetPixels());
+    byte[] rgba = new byte[5 * 3 * 4];
+    for (int i = 0; i < rgba.Length; i++) rgba[i] = (byte)(i * 17);
+    Assert.True(CaptureMgr.SaveTextureToPNG(Texture(rgba, 5, 3), dir + "/tex.png"));
+    StbImageSharp.ImageResult back = Load(dir + "/tex.png");
+    Assert.Equal(5, back.Width);
+    Assert.Equal(rgba, back.Data);
   }
 
   [Fact]
   public void CaptureTextureSavesRectWithOverlay()
   {
-    Color red = new Color(1, 0, 0, 1);
-    Texture2D overlay = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-    overlay.SetPixels(new[] { red, red, red, red });
+    const uint red = 0xFF0000FF;
+    Texture2D overlay = Texture(Enumerable.Repeat(BitConverter.GetBytes(red), 4).SelectMany(p => p).ToArray(), 2, 2);
     CaptureTexture.Instance.TextureTwoTransToOne(new Rect(10, 20, 8, 6), "shot", "png", dir + "/cap", overlay, new Rect(3, 2, 2, 2), "");
     Assert.True(CaptureTexture.IsRun);
     for (int i = 0; i < 100 && CaptureTexture.IsRun; i++) {
@@ -92,13 +105,13 @@ public class VoiceCaptureTests : EngineTest
       EngineHost.Step();
     }
     Assert.False(CaptureTexture.IsRun);
-    Texture2D saved = Load(dir + "/cap/shot.png");
-    Assert.Equal(8, saved.width);
-    Assert.Equal(6, saved.height);
-    Assert.Equal(red, saved.GetPixel(3, 2));
-    Assert.Equal(red, saved.GetPixel(4, 3));
-    Assert.NotEqual(red, saved.GetPixel(5, 3));
-    Assert.NotEqual(red, saved.GetPixel(2, 2));
+    StbImageSharp.ImageResult saved = Load(dir + "/cap/shot.png");
+    Assert.Equal(8, saved.Width);
+    Assert.Equal(6, saved.Height);
+    Assert.Equal(red, Pixel(saved, 3, 2));
+    Assert.Equal(red, Pixel(saved, 4, 3));
+    Assert.NotEqual(red, Pixel(saved, 5, 3));
+    Assert.NotEqual(red, Pixel(saved, 2, 2));
   }
 
   [Fact]

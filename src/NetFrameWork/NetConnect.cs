@@ -218,7 +218,7 @@ namespace NetFrameWork
 
         public void StartConnect()
         {
-            if (m_ipAddress == null) // the name did not resolve: keep the DnsError event
+            if (m_ipAddress == null) //域名未解析，保留DnsError事件
                 return;
             ClearNetEvent();
             CloseConnect();
@@ -317,7 +317,7 @@ namespace NetFrameWork
 
         private void ReceiveDatas(IAsyncResult result)
         {
-            if (result.AsyncState != m_ClientSocket) // a socket since closed
+            if (result.AsyncState != m_ClientSocket) //已关闭的socket
                 return;
             if (m_ClientSocket == null || m_ClientSocket.Poll(50, SelectMode.SelectRead) && !m_ClientSocket.Connected)
             {
@@ -350,7 +350,7 @@ namespace NetFrameWork
                     throw new SocketException();
                 }
 
-                if (m_ClientSocket != null) // closed by a failed handshake
+                if (m_ClientSocket != null) //握手失败时已关闭
                     m_ClientSocket.BeginReceive(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length, SocketFlags.None, ReceiveDatas, m_ClientSocket);
             }
             catch (SocketException ex)

@@ -5,7 +5,6 @@ namespace NetFrameWork
     {
         bool SetPublicKey(byte[] key, int iLength);
         int Encode(byte[] pBuff, int nLen);
-        int Encode(byte[] pDes, int nDesLen, byte[] pSrc, int nSrcLen);
     }
 
     // 解密接口
@@ -13,6 +12,5 @@ namespace NetFrameWork
     {
         int GetPublicKey(byte[] bBuffer);
         int Decode(byte[] pBuff, int nLen);
-        int Decode(byte[] pDes, int nDesLen, byte[] pSrc, int nSrcLen);
     }
 }

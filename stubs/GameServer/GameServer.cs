@@ -32,12 +32,9 @@ public class GameServer
 
   public void Stop()
   {
-    lock (m_Listeners)
-    {
-      foreach (TcpListener l in m_Listeners)
-        l.Stop();
-      m_Listeners.Clear();
-    }
+    foreach (TcpListener l in m_Listeners)
+      l.Stop();
+    m_Listeners.Clear();
     CloseAll();
   }
 
@@ -56,8 +53,7 @@ public class GameServer
   {
     TcpListener listener = new TcpListener(address, port);
     listener.Start();
-    lock (m_Listeners)
-      m_Listeners.Add(listener);
+    m_Listeners.Add(listener);
     Task.Run(async () =>
     {
       try

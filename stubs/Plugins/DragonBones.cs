@@ -6,11 +6,7 @@ namespace DragonBones
 {
   public delegate void ListenerDelegate<T>(string type, T eventObject);
 
-  public class Point
-  {
-    public float x;
-    public float y;
-  }
+  public class Point { }
 
   public class Bone
   {

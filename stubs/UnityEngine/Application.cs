@@ -12,11 +12,7 @@ namespace UnityEngine
 {
   public enum LogType { Error, Assert, Warning, Log, Exception }
 
-  public enum RuntimePlatform
-  {
-    OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-    LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-  }
+  public enum RuntimePlatform { Android = 11 }
 
   public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -95,15 +91,12 @@ namespace UnityEngine
   {
     /// max is exclusive.
     public static int Range(int min, int max) { return min < max ? System.Random.Shared.Next(min, max) : min; }
-    /// max is inclusive.
-    public static float Range(float min, float max) { return min + (float)System.Random.Shared.NextDouble() * (max - min); }
   }
 
   public static class Mathf
   {
     public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     public static int Min(int a, int b) { return a < b ? a : b; }
-    public static float Min(float a, float b) { return a < b ? a : b; }
   }
 
   /// Public fields (not properties) to and from JSON; absent keys keep the field defaults.

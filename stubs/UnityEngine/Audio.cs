@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 namespace UnityEngine
 {
-  public enum AudioType { UNKNOWN = 0, MPEG = 13, WAV = 20 }
+  public enum AudioType { MPEG = 13 }
 
   public class AudioClip : Object
   {

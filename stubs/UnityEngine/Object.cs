@@ -44,7 +44,6 @@ namespace UnityEngine
   public class Component : Object
   {
     public GameObject gameObject { get; internal set; }
-    public Transform transform { get { return ReferenceEquals(gameObject, null) ? null : gameObject.transform; } }
 
     internal override void DestroyNow()
     {
@@ -106,7 +105,6 @@ namespace UnityEngine
   public class AsyncOperation : YieldInstruction
   {
     public virtual bool isDone { get; protected set; }
-    public virtual float progress { get; protected set; }
   }
 
   /// Yielded by a coroutine: it waits while keepWaiting is true.
@@ -183,11 +181,6 @@ namespace UnityEngine
     {
       foreach (Component c in m_components) if (c is T) return (T)(object)c;
       return default(T);
-    }
-    public Component GetComponent(Type type)
-    {
-      foreach (Component c in m_components) if (type.IsInstanceOfType(c)) return c;
-      return null;
     }
 
     /// Calls the method (any visibility) on every MonoBehaviour of this object.

@@ -38,37 +38,6 @@ namespace UnityEngine
       Resize(width, height);
     }
 
-    public Color GetPixel(int x, int y)
-    {
-      if (width == 0 || height == 0) return new Color(0f, 0f, 0f, 0f);
-      x = Math.Clamp(x, 0, width - 1);
-      y = Math.Clamp(y, 0, height - 1);
-      int i = (y * width + x) * 4;
-      return new Color(data[i] / 255f, data[i + 1] / 255f, data[i + 2] / 255f, data[i + 3] / 255f);
-    }
-
-    public void SetPixel(int x, int y, Color color)
-    {
-      if (x < 0 || y < 0 || x >= width || y >= height) return;
-      int i = (y * width + x) * 4;
-      data[i] = ToByte(color.r);
-      data[i + 1] = ToByte(color.g);
-      data[i + 2] = ToByte(color.b);
-      data[i + 3] = ToByte(color.a);
-    }
-
-    public Color[] GetPixels()
-    {
-      Color[] colors = new Color[width * height];
-      for (int i = 0; i < colors.Length; i++) colors[i] = GetPixel(i % width, i / width);
-      return colors;
-    }
-
-    public void SetPixels(Color[] colors)
-    {
-      for (int i = 0; i < colors.Length && i < width * height; i++) SetPixel(i % width, i / width, colors[i]);
-    }
-
     public void Apply() { }
 
     /// Copies source (from the bottom left) of RenderTexture.active, or of the blank screen when
@@ -93,8 +62,6 @@ namespace UnityEngine
       if (tx < 0 || ty < 0 || tx >= to.width || ty >= to.height) return;
       Buffer.BlockCopy(from.data, (fy * from.width + fx) * 4, to.data, (ty * to.width + tx) * 4, 4);
     }
-
-    static byte ToByte(float v) { return (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f); }
 
     /// The image's rows top-down (file order) to or from the texture's bottom-up rows.
     internal static byte[] FlipRows(byte[] src, int w, int h)
@@ -198,12 +165,6 @@ namespace UnityEngine
 
   public class Sprite : Object
   {
-    public Texture2D texture { get; private set; }
-    public Rect rect { get; private set; }
-
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-    {
-      return new Sprite { texture = texture, rect = rect };
-    }
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
   }
 }

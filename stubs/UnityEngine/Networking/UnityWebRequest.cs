@@ -61,7 +61,6 @@ namespace UnityEngine.Networking
     internal WebJob job;
 
     public byte[] data { get { return job != null && job.isDone ? job.data : null; } }
-    public string text { get { return TextAsset.Decode(data); } }
   }
 
   /// Done when its request ends.
@@ -72,6 +71,5 @@ namespace UnityEngine.Networking
     internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
 
     public override bool isDone { get { return webRequest.isDone; } }
-    public override float progress { get { return webRequest.downloadProgress; } }
   }
 }
