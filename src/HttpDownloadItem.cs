@@ -8,8 +8,6 @@ using UnityEngine.Networking;
 /// </summary>
 public class HttpDownloadItem : DownloadItem
 {
-    UnityWebRequest m_webRequest;
-
     public string saveFilePath
     {
         get { return m_saveFilePath; }
@@ -22,18 +20,18 @@ public class HttpDownloadItem : DownloadItem
 
     IEnumerator Download(Action callback)
     {
-        m_webRequest = UnityWebRequest.Get(m_srcUrl);
+        UnityWebRequest webRequest = UnityWebRequest.Get(m_srcUrl);
         m_isStartDownload = true;
-        yield return m_webRequest.Send();
+        yield return webRequest.Send();
         m_isStartDownload = false;
-        if (m_webRequest.isNetworkError || m_webRequest.isHttpError)
+        if (webRequest.isNetworkError || webRequest.isHttpError)
         {
             // 失败时不回调
-            Debug.Log("HttpDownloadItem error:" + m_webRequest.error + "  Url:" + m_srcUrl);
+            Debug.Log("HttpDownloadItem error:" + webRequest.error + "  Url:" + m_srcUrl);
             yield break;
         }
         m_saveFilePath = string.Format("{0}/{1}", m_savePath, AssetBundleUtility.GetMd5ByUrl(m_srcUrl));
-        FileTool.CreatFile(m_saveFilePath, m_webRequest.downloadHandler.data);
+        FileTool.CreatFile(m_saveFilePath, webRequest.downloadHandler.data);
         callback();
     }
 }

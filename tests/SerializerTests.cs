@@ -40,7 +40,7 @@ public class SerializerTests
       ser.Serialize(ref clr); ser.Serialize(ref v3); ser.Serialize(ref rc); ser.Serialize(ref ri); ser.SerializeEnum(ref st);
       ser.Serialize(ref ia); ser.Serialize(ref fa); ser.Serialize(ref va); ser.Serialize(ref items, cb);
     };
-    byte[] bytes = Write(w => all(w));
+    byte[] bytes = Write(all);
 
     b = 0; sh = 0; us = 0; i = 0; ui = 0; l = 0; ul = 0; f = 0; d = 0; bo = false; c = ' ';
     s1 = s2 = s3 = u8 = null; clr = new Color32(); v3 = new Vector3(); rc = new Rect(); ri = RectInt.zero; st = ENetConnectState.None;

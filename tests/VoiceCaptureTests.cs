@@ -32,7 +32,7 @@ public class VoiceCaptureTests : EngineTest
     return StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(path), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
   }
 
-  static Texture2D Texture(byte[] rgba, int w, int h)
+  static Texture2D PngTexture(byte[] rgba, int w, int h)
   {
     MemoryStream ms = new MemoryStream();
     new StbImageWriteSharp.ImageWriter().WritePng(rgba, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
@@ -87,7 +87,7 @@ public class VoiceCaptureTests : EngineTest
 
     byte[] rgba = new byte[5 * 3 * 4];
     for (int i = 0; i < rgba.Length; i++) rgba[i] = (byte)(i * 17);
-    Assert.True(CaptureMgr.SaveTextureToPNG(Texture(rgba, 5, 3), dir + "/tex.png"));
+    Assert.True(CaptureMgr.SaveTextureToPNG(PngTexture(rgba, 5, 3), dir + "/tex.png"));
     StbImageSharp.ImageResult back = Load(dir + "/tex.png");
     Assert.Equal(5, back.Width);
     Assert.Equal(rgba, back.Data);
@@ -97,7 +97,7 @@ public class VoiceCaptureTests : EngineTest
   public void CaptureTextureSavesRectWithOverlay()
   {
     const uint red = 0xFF0000FF;
-    Texture2D overlay = Texture(Enumerable.Repeat(BitConverter.GetBytes(red), 4).SelectMany(p => p).ToArray(), 2, 2);
+    Texture2D overlay = PngTexture(Enumerable.Repeat(BitConverter.GetBytes(red), 4).SelectMany(p => p).ToArray(), 2, 2);
     CaptureTexture.Instance.TextureTwoTransToOne(new Rect(10, 20, 8, 6), "shot", "png", dir + "/cap", overlay, new Rect(3, 2, 2, 2), "");
     Assert.True(CaptureTexture.IsRun);
     for (int i = 0; i < 100 && CaptureTexture.IsRun; i++) {
