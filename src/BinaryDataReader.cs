@@ -71,6 +71,7 @@ public class BinaryDataReader
         byte b = m_reader.ReadByte();
         while (b != 0) 
         {
+            if (length == bytes.Length) System.Array.Resize(ref bytes, length * 2);
             bytes[length++] = b;
             b = m_reader.ReadByte();
         }

@@ -158,9 +158,10 @@ public class Bridge_ios
     {
         // Expects "x1,y1,x2,y2"; fewer parts or non-numeric text throws.
         string[] parms = loParam.Split(',');
-        double dist = ios_get_distance(double.Parse(parms[0]), double.Parse(parms[1]),
-                                        double.Parse(parms[2]), double.Parse(parms[3]));
-        return "" + dist;
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        double dist = ios_get_distance(double.Parse(parms[0], inv), double.Parse(parms[1], inv),
+                                        double.Parse(parms[2], inv), double.Parse(parms[3], inv));
+        return dist.ToString(inv);
     }
 
     /// <summary>

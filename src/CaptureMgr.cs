@@ -20,21 +20,22 @@ public class CaptureMgr
 
         byte[] bytes = mTexture.EncodeToPNG();
         File.WriteAllBytes(mFileName, bytes);
+        GameObject.Destroy(mTexture);
     }
 
     System.Collections.IEnumerator CaptureByCamera(Camera mCamera, Rect mRect, string mFileName)
     {
         yield return new WaitForEndOfFrame();
 
-        // Width and height are truncated to int, and the Rect is then read from the origin of this
-        // texture, so a rect with a nonzero x or y reads past the texture's size.
+        // Width and height are truncated to int; the camera draws its whole view into this texture,
+        // which is then read whole from its origin.
         RenderTexture mRender = new RenderTexture((int)mRect.width, (int)mRect.height, 0);
         mCamera.targetTexture = mRender;
         mCamera.Render();
 
         RenderTexture.active = mRender;
         Texture2D mTexture = new Texture2D((int)mRect.width, (int)mRect.height, TextureFormat.RGB24, false);
-        mTexture.ReadPixels(mRect, 0, 0);
+        mTexture.ReadPixels(new Rect(0, 0, mRender.width, mRender.height), 0, 0);
         mTexture.Apply();
 
         mCamera.targetTexture = null;
@@ -43,6 +44,7 @@ public class CaptureMgr
 
         byte[] bytes = mTexture.EncodeToPNG();
         File.WriteAllBytes(mFileName, bytes);
+        GameObject.Destroy(mTexture);
     }
 
     public static bool SaveTextureToPNG(Texture inputTex, string filePath)

@@ -9,7 +9,7 @@ public class Config {
 
   public static void Save() {
     string path = Application.persistentDataPath + "/config.txt";
-    FileStream fs = new FileStream(path, FileMode.Create);
+    using FileStream fs = new FileStream(path, FileMode.Create);
     StreamWriter sw = new StreamWriter(fs);
 
     foreach (var kvpair in kv) {
@@ -26,7 +26,7 @@ public class Config {
     if (!File.Exists(path)) {
       return;
     }
-    FileStream fs = new FileStream(path, FileMode.Open);
+    using FileStream fs = new FileStream(path, FileMode.Open);
     StreamReader sr = new StreamReader(fs);
     while (!sr.EndOfStream) {
       string line = sr.ReadLine();

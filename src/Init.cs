@@ -151,6 +151,7 @@ public class Init : MonoBehaviour
     if (scriptEnv != null) {
       scriptEnv.Dispose();
     }
+    Application.logMessageReceived -= OnLogMessage;
   }
 
   // onReceivePlatformMessage(data)

@@ -34,12 +34,12 @@ public class LogSystem
 
   public void LogError(Object obj, string mode = null)
   {
-    Debug.Log(obj);
+    Debug.LogError(obj);
   }
 
   public void LogError(string info, string mode = null)
   {
-    Debug.Log(info);
+    Debug.LogError(info);
   }
 
   public void AssertLog(bool assert, string info, string mode = null)

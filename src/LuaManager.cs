@@ -42,6 +42,9 @@ public class LuaManager
   {
     string abPath = filePath;
     TextAsset lua = AssetBundleMgr.GetLuaAsset(abPath) as TextAsset;
+    if (lua == null) {
+      return null;
+    }
     string luaTxt = lua.text;
     filePath = abPath;
 

@@ -31,7 +31,7 @@ public class StringUtility
         {
             if (p[i] == '\r' || p[i] == '\n')
             {
-                if ((i + 1) < iEnd && p[i + 1] == '\n')
+                if (p[i] == '\r' && (i + 1) < iEnd && p[i + 1] == '\n')
                     return i + 2;
                 else
                     return i + 1;
@@ -59,11 +59,11 @@ public class StringUtility
     // 得到字串
     public static string Substring(string p, int iBegin, int iEnd, char charTag, ref int iNextPos)
     {
-        // The token ends at charTag or at the first space. If a space ended it, the scan goes on
+        // The token ends at charTag, a space or iEnd. If a space ended it, the scan goes on
         // to the next charTag to set iNextPos, and iNextPos is left untouched when no charTag
         // follows. For   "ab" , c with ',' the result is ab and iNextPos is 8.
         int iPos1 = SkipSpaceChar(p, iBegin, iEnd);
-        int iPos2 = iPos1;
+        int iPos2 = iEnd;
         for (int i = iPos1; i < iEnd; i++)
         {
             if (p[i] == charTag || IsSpaceChar(p[i]))
@@ -72,7 +72,7 @@ public class StringUtility
                 break;
             }
         }
-        if (p[iPos2] != charTag)
+        if (iPos2 == iEnd || p[iPos2] != charTag)
         {
             for (int i = iPos2; i < iEnd; i++)
             {
@@ -195,7 +195,7 @@ public class StringUtility
         int ipos = SkipSpaceChar(p, iBegin, iEnd);
         // The 0x prefix is optional, and digits are always read as hex, so "10" gives 16. Reading
         // stops at the first non-hex character.
-        if (p[ipos] == '0' && ipos + 1 < iEnd && ((p[ipos + 1] == 'x') || (p[ipos + 1] == 'X')))
+        if (ipos + 1 < iEnd && p[ipos] == '0' && ((p[ipos + 1] == 'x') || (p[ipos + 1] == 'X')))
         {
             // 跳过0x前缀
             ipos += 2;
@@ -294,7 +294,7 @@ public class StringUtility
         bool isNegative = false;
         // One leading '-' is allowed but '+' is not, so "+5" gives 0. Digits are read until the
         // first other character, so "12px" gives 12.
-        if (p[iPos] == '-')
+        if (iPos < iEnd && p[iPos] == '-')
         {
             isNegative = true;
             iPos = iPos + 1;
@@ -328,7 +328,7 @@ public class StringUtility
 
         int iPos = SkipSpaceChar(p, iBegin, iEnd);
         bool isNegative = false;
-        if (p[iPos] == '-')
+        if (iPos < iEnd && p[iPos] == '-')
         {
             isNegative = true;
             iPos = iPos + 1;
@@ -363,7 +363,7 @@ public class StringUtility
     public static string SubstringSafe(string p, int iBegin, int iEnd, char charTag, ref int iNextPos)
     {
         int iPos1 = SkipSpaceChar(p, iBegin, iEnd);
-        int iPos2 = iPos1;
+        int iPos2 = iEnd;
         // 一个"   一个'
         int keptSignCount = 0;
 
@@ -392,7 +392,7 @@ public class StringUtility
                 }
             }
         }
-        if (p[iPos2] != charTag)
+        if (iPos2 == iEnd || p[iPos2] != charTag)
         {
             keptSignCount = 0;
             for (int i = iPos2; i < iEnd; i++)
@@ -480,7 +480,7 @@ public class StringUtility
                     // 把这一行的\n删了
                     if (i + 1 < strSource.Length)
                     {
-                        if (strSource[i + 1] == '\n')
+                        if (strSource[i] == '\r' && strSource[i + 1] == '\n')
                             ++i;
                     }
                     iCopyStart = i + 1;

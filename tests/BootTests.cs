@@ -130,6 +130,6 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
     EngineHost.Step();
     EngineHost.Step();
     Assert.DoesNotContain(logs, l => l.StartsWith("start") || l.StartsWith("update"));
-    Assert.Contains(logs, l => l.StartsWith("Exception") && l.Contains("NullReferenceException") && l.Contains("CustomLoader"));
+    Assert.Contains(logs, l => l.StartsWith("Exception") && l.Contains("module 'main/lua/main' not found"));
   }
 }

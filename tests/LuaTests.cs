@@ -70,6 +70,11 @@ public class LuaTests : EngineTest
 
     Assert.Equal("v x 3 ab ab 3 1 true 20", Config.GetValue("lua.result"));
     Assert.Equal("EVENT_APP_FOCUS true", Config.GetValue("lua.event"));
+
+    // A module in no bundle is left to Lua's other searchers.
+    File.WriteAllText(Path.Combine(dir, "plain.lua"), "return 'plain'");
+    Run(@"package.path = '$DIR/?.lua;' .. package.path
+      assert(require('plain') == 'plain')");
   }
 
   [Fact]

@@ -142,14 +142,14 @@ public class MediaTests : EngineTest
       CS.UnityEngine.Debug.Log('event replay ' .. R.ReadInt32() .. ' ' .. R.ReadString() .. ' ' .. R.ReadInt16() .. ' ' .. R.ReadUInt8() .. ' ' .. R.ReadString()) end");
     MemoryStream ms = new MemoryStream();
     BinaryWriter w = new BinaryWriter(ms);
-    w.Write(7); w.Write(Encoding.UTF8.GetBytes("玩家\0")); w.Write((short)-1234); w.Write((byte)200); w.Write(Encoding.UTF8.GetBytes("end\0"));
+    w.Write(7); w.Write(Encoding.UTF8.GetBytes("玩家\0")); w.Write((short)-1234); w.Write((byte)200); w.Write(Encoding.UTF8.GetBytes(new string('e', 300) + "\0"));
     files["/rep/game1.rep"] = ms.ToArray();
     FileUpdateMgr.Instance.LoadReplayFile(host + "/rep", "game 1.rep");
     StepUntil(() => events.Count >= 2);
     FileUpdateMgr.Instance.LoadReplayFile(host + "/rep", "none.rep");
     StepUntil(() => !DownLoadItemManager.Instance.isDown(host + "/rep/none.rep"));
 
-    Assert.Equal(new[] { "replay 7 玩家 -1234 200 end", "EVENT_REPLAY_DATA" }, events);
+    Assert.Equal(new[] { "replay 7 玩家 -1234 200 " + new string('e', 300), "EVENT_REPLAY_DATA" }, events);
   }
 
   class FormProbe : WebRequest

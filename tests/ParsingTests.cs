@@ -58,6 +58,11 @@ public class ParsingTests
     Assert.Equal("a,b", StringUtility.SubstringSafe(q, 0, q.Length, ',', ref next));
     Assert.Equal(6, next);
     Assert.Equal("'x y'", StringUtility.SubstringSafe("'x y' z", 0, 7, ',', ref next));
+    // The last token ends at the range's end.
+    Assert.Equal("bc", StringUtility.Substring("a,bc", 2, 4, ',', ref next));
+    Assert.Equal("", StringUtility.Substring("a, ", 2, 3, ',', ref next));
+    Assert.Equal("y z", StringUtility.SubstringSafe("x,\"y z\"", 2, 7, ',', ref next));
+    Assert.Equal("", StringUtility.SubstringSafe("a, ", 2, 3, ',', ref next));
   }
 
   [Fact]
