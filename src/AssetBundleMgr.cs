@@ -155,24 +155,30 @@ public class AssetBundleMgr
         string folder = AssetBundleUtility.GetFileFolder() + "/";
         FileStream fs = new FileStream(folder + AssetBundleUtility.fileName, FileMode.OpenOrCreate);
         StreamReader sr = new StreamReader(fs);
-        while (!sr.EndOfStream)
+        try
         {
-            string str = sr.ReadLine();
-            if (string.IsNullOrEmpty(str)) continue;
-            string[] str_infos = str.Split('|');
-            // Each index line has the form "module|...|file", and the third field is a path
-            // relative to the file folder. A line with fewer than three fields throws.
-            if (module == str_infos[0].Trim())
+            while (!sr.EndOfStream)
             {
-                string file = folder + str_infos[2].Trim();
-                if (File.Exists(file))
+                string str = sr.ReadLine();
+                if (string.IsNullOrEmpty(str)) continue;
+                string[] str_infos = str.Split('|');
+                // Each index line has the form "module|...|file", and the third field is a path
+                // relative to the file folder. A line with fewer than three fields throws.
+                if (module == str_infos[0].Trim())
                 {
-                    File.Delete(file);
+                    string file = folder + str_infos[2].Trim();
+                    if (File.Exists(file))
+                    {
+                        File.Delete(file);
+                    }
                 }
             }
         }
-        sr.Close();
-        fs.Close();
+        finally
+        {
+            sr.Close();
+            fs.Close();
+        }
     }
 
     public static void LoadModuleDependencyInfo()
@@ -252,7 +258,7 @@ public class AssetBundleMgr
             {
                 // A dependency is kept while any module still owned lists it. The module being
                 // removed was already taken out of ownedModules, so its own listing does not
-                // count.
+                // count. The default module is always kept, as in RemoveModule.
                 bool can_remove = false;
                 foreach (string j in ownedModules)
                 {
@@ -269,7 +275,7 @@ public class AssetBundleMgr
 
                     }
                 }
-                if (!can_remove)
+                if (!can_remove && i != DefaultModule)
                 {
                     ownedModules.Remove(i);
 
@@ -496,6 +502,7 @@ public class AssetBundleMgr
                 System.Threading.Thread.Sleep(10);
             }
             data = www.bytes;
+            www.Dispose();
             return AssetBundle.LoadFromMemory(DESEncrypt.DesDecrypt(data));
         }
     }

@@ -59,6 +59,7 @@ public class FileUpdateMgr : IDisposable
 
     private List<string> updateList = new List<string>();
     private uint retry_count;
+    private bool reboot; //更新里有main模块的文件，更新完要重启游戏
     List<string> fileList = new List<string>();
 
     public bool needUpdate
@@ -116,6 +117,8 @@ public class FileUpdateMgr : IDisposable
         if (finish_flag != 0)
         {
             Debug.Log(("DownloadUrlFileResult error url:" + url + "  finish_flag:" + finish_flag));
+            downloadurl_dic.Remove(url);
+            downloadurl_type.Remove(url);
         }
         else
         {
@@ -553,11 +556,11 @@ public class FileUpdateMgr : IDisposable
 
             UpdateFileInfo info = new UpdateFileInfo(module, props[2].Trim(), Convert.ToInt32(props[3].Trim()));
             string ver = props[1].Trim();
-            if (newDic.ContainsKey(ver))
+            if (newFiles.ContainsValue(ver))
             {
                 Debug.Log("file md5 is duplicated:" + ver + ",name:" + props[2].Trim());
             }
-            newDic.Add(ver, info);
+            newDic.Add(info.path, info);
             currentFiles.Add(info.path);
             newFiles.Add(info.path, props[1].Trim());
             newFiles_u3d_md5.Add(info.path, props[4].Trim());
@@ -575,7 +578,7 @@ public class FileUpdateMgr : IDisposable
         int totalSize = 0;
         updateList.Clear();
         
-        bool reboot = false;
+        reboot = false;
         foreach (var pair in newDic)
         {
             totalSize += pair.Value.length;
@@ -654,7 +657,7 @@ public class FileUpdateMgr : IDisposable
                 if (oldFiles[kv.Key] == kv.Value)
                 {
                     //检查他的md5是否一样，如果是一样的，就不需要更新
-                    newDic.Remove(kv.Value);
+                    newDic.Remove(kv.Key);
                 }
                 else
                 {
@@ -722,16 +725,17 @@ public class FileUpdateMgr : IDisposable
         if (finish_flag==0)//这里只处理成功下载
         {
 
-            downloadingFiles.Remove(url);
-            downloadingRetryCount.Remove(url);
             string md5 = AssetBundleUtility.GetMd5ByBuffer(bytes);
             if (newFiles_u3d_md5[file] != md5)
             {
                 Debug.Log("md5 is invalid, path:" + url + ", downloaded md5 is:" + md5 + ", should be:" + newFiles_u3d_md5[file]);
-                updateList.Add(file);
+                FinishDownloadFile(url, 1, is_update, null);//校验不通过按下载失败处理：重试，连续失败报错
+                return;
             }
             else
             {
+                downloadingFiles.Remove(url);
+                downloadingRetryCount.Remove(url);
                 string folder = Path.GetDirectoryName(path);
                 if (!Directory.Exists(folder))
                 {
@@ -812,7 +816,7 @@ public class FileUpdateMgr : IDisposable
         LuaManager.Instance.LoadConfig();
 
         Init.is_updating = false;
-        LuaManager.SendEventToLua("EVENT_UPDATE_END", this.totalCount, module);
+        LuaManager.SendEventToLua("EVENT_UPDATE_END", this.totalCount, module, reboot);
     }
 
     public void Dispose()

@@ -33,9 +33,16 @@ public class FirstLoader : MonoBehaviour
 
     void RunInBackground()
     {
-        //解压文件
-        Stream ms = new MemoryStream(loaded_file.bytes);
-        SevenZipHelper.UnzipMemory(ms, Application.persistentDataPath);
+        //解压文件；包损坏解压失败也要结束等待，不然启动一直卡住
+        try
+        {
+            Stream ms = new MemoryStream(loaded_file.bytes);
+            SevenZipHelper.UnzipMemory(ms, Application.persistentDataPath);
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
         load_finished = true;
     }
 

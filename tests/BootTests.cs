@@ -6,7 +6,7 @@ using Xunit;
 using static TestSupport;
 
 // The boot through Init (gaps §5), and the rules it rests on: first run against a later run, log
-// rotation, a missing main bundle.
+// rotation, a missing main bundle, a damaged init.7z.
 [Collection("engine")]
 public class BootTests : EngineTest
 {
@@ -131,5 +131,13 @@ function ondestroy() CS.UnityEngine.Debug.Log('ondestroy') end
     EngineHost.Step();
     Assert.DoesNotContain(logs, l => l.StartsWith("start") || l.StartsWith("update"));
     Assert.Contains(logs, l => l.StartsWith("Exception") && l.Contains("NullReferenceException") && l.Contains("CustomLoader"));
+  }
+
+  [Fact]
+  public void DamagedArchiveEndsTheFirstRunUnpack()
+  {
+    File.WriteAllBytes(Application.streamingAssetsPath + "/init.7z", new byte[] { 1, 2, 3 });
+    Scene();
+    StepUntil(() => logs.Exists(l => l.StartsWith("Exception DirectoryNotFoundException")), 3000);
   }
 }

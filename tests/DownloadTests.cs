@@ -27,13 +27,13 @@ function onevent(...)
   if ... == 'EVENT_UPDATE_START' then FU:StartUpdate() end
 end
 ";
-  const string Deps = "main: main\nbattle: common\nshop: common\n";
+  const string Deps = "main: main\nbattle: common\nshop: common|main\n";
 
   readonly List<string> logs = new List<string>();
   readonly HttpListener http = new HttpListener();
   readonly string url;
-  // What the server holds by path; first: served once before files; fail: 404, or 0 to cut the
-  // answer short; held: answered only once the gate opens.
+  // What the server holds by path; first: served once before files; fail: 404 (200: no body), or 0
+  // to cut the answer short; held: answered only once the gate opens.
   readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>(), first = new Dictionary<string, byte[]>();
   readonly Dictionary<string, int> fail = new Dictionary<string, int>();
   readonly HashSet<string> held = new HashSet<string>();
@@ -170,7 +170,7 @@ end
     Assert.Equal(new[] {
       "EVENT_UPDATE_INFO_PROP status 1", "EVENT_UPDATE_INFO_PROP version 2", "EVENT_UPDATE_INFO_PROP timeout 3",
       "EVENT_UPDATE_START " + size + " nil", "EVENT_UPDATE_PROGRESS 0 2 " + size, "EVENT_UPDATE_PROGRESS 1 2 " + size,
-      "EVENT_UPDATE_PROGRESS 2 2 " + size, "config new", "EVENT_UPDATE_END 2 nil" }, Events());
+      "EVENT_UPDATE_PROGRESS 2 2 " + size, "config new", "EVENT_UPDATE_END 2 nil true" }, Events());
     Assert.Equal(3, DownLoadItemManager.TimeOut);
     Assert.Contains("/main/lua/config.u3d?v=" + Md5(files["/main/lua/config.u3d"]), hits);
     Assert.Equal(0, Hits("/main/a.u3d") + Hits("/battle/b.u3d"));
@@ -216,14 +216,16 @@ end
   public void ModulesAreAddedWithDependenciesAndRemoved()
   {
     byte[] ui = Zip("ui.txt", "ui"), tex = Zip("tex.txt", "tex");
-    Lay("version$2\n", new object[0], new object[] { "battle", "battle/ui.u3d", ui, "common", "common/tex.u3d", tex, "shop", "shop/s.u3d", Zip("s.txt", "s") });
+    Lay("version$2\n", new object[0], new object[] { "battle", "battle/ui.u3d", ui, "common", "common/tex.u3d", tex, "battle", "battle/copy.u3d", tex,
+      "shop", "shop/s.u3d", Zip("s.txt", "s") });
     first["/info.txt"] = Encoding.UTF8.GetBytes("version$1\n");
     Lua("FU:CheckUpdate('" + url + "', nil)");
     Lua("assert(AB.TryAddModule('battle') and not AB.TryAddModule('battle') and AB.HasModule('common'))");
 
-    Assert.Equal("EVENT_UPDATE_END 2 battle", Events()[^1]);
+    Assert.Equal("EVENT_UPDATE_END 3 battle false", Events()[^1]);
     Assert.Equal(ui, File.ReadAllBytes(Local("battle/ui.u3d")));
     Assert.Equal(tex, File.ReadAllBytes(Local("common/tex.u3d")));
+    Assert.Equal(tex, File.ReadAllBytes(Local("battle/copy.u3d")));
     Assert.False(File.Exists(Local("shop/s.u3d")));
     string owned = Application.persistentDataPath + "/owned_modules.txt";
     Assert.Equal(new[] { "battle", "common" }, File.ReadAllLines(owned).OrderBy(m => m));
@@ -238,6 +240,7 @@ end
     Assert.Equal(new[] { "common", "shop" }, File.ReadAllLines(owned).OrderBy(m => m));
     Assert.True(AssetBundleMgr.RemoveModule("shop"));
     Assert.False(File.Exists(Local("common/tex.u3d")));
+    Assert.True(File.Exists(Local("main/lua/config.u3d")) && AssetBundleMgr.HasModule("main"));
     Assert.False(AssetBundleMgr.HasModule("common"));
     Assert.Empty(File.ReadAllLines(owned));
   }
@@ -302,11 +305,13 @@ end
     Assert.Equal("0 saved", got["/s"]);
     Assert.Equal(9, Hits("/", true));
 
+    Lua("FU:DownloadUrlFile('" + url + "/t.txt', nil)", "DownloadUrlFileResult error");
     files["/t.txt"] = Encoding.UTF8.GetBytes("text");
+    Lua("FU:DownloadUrlFile('" + url + "/t.txt', function(w, u) CS.UnityEngine.Debug.Log('www again ' .. w.text) end)", "www again");
     files["/img.png"] = new Texture2D(5, 3).EncodeToPNG();
     Lua("FU:DownloadUrlFile('10#" + url + "/t.txt', function(w, u) CS.UnityEngine.Debug.Log('www ' .. w.text) end)", "www");
     Lua("FU:DownloadUrlFile('12#" + url + "/img.png', function(w, u) CS.UnityEngine.Debug.Log('www ' .. w.texture.width .. 'x' .. w.texture.height) end)", "www 5");
-    Assert.Equal(new[] { "www text", "www 5x3" }, logs.Where(l => l.StartsWith("www")));
+    Assert.Equal(new[] { "www again text", "www text", "www 5x3" }, logs.Where(l => l.StartsWith("www")));
   }
 
   [Fact]
@@ -330,6 +335,7 @@ end
   [InlineData("/file.txt", 0, "32")]
   [InlineData("/battle/ui.u3d", 404, "1 battle")]
   [InlineData("/battle/ui.u3d", 0, "2 battle")]
+  [InlineData("/battle/ui.u3d", 200, "1 battle")]
   public void UpdateErrorsAfterTwoTries(string path, int status, string code)
   {
     Lay("version$2\n", new object[0], new object[] { "battle", "battle/ui.u3d", Zip("ui.txt", "ui") });
@@ -347,7 +353,7 @@ end
     Lay("version$2\n", new object[0], new object[] { "main", "main/lua/config.u3d", config });
     first["/main/lua/config.u3d"] = Encoding.UTF8.GetBytes("garbage");
     Lua("FU:CheckUpdate('" + url + "', nil)");
-    Assert.Equal("EVENT_UPDATE_END 1 nil", Events()[^1]);
+    Assert.Equal("EVENT_UPDATE_END 1 nil true", Events()[^1]);
     Assert.Equal(2, Hits("/main/lua/config.u3d"));
     Assert.Equal(config, File.ReadAllBytes(Local("main/lua/config.u3d")));
   }
