@@ -12,6 +12,8 @@ public class AnsycImage : Image
 	public bool is_loading = false;
 	string path;
 	string m_szNextString = string.Empty;
+	// 上次加载出的精灵，换图时连同贴图一起销毁
+	Sprite m_loadedSprite;
 
 	// 缓存二进制数据
 	static  Dictionary<string, byte[]>  kv =  new Dictionary<string , byte[]>();
@@ -47,7 +49,8 @@ public class AnsycImage : Image
 			}
 			Texture2D tmpTex = www.texture;	
 			Texture2D texture = new Texture2D(tmpTex.width, tmpTex.height, TextureFormat.ARGB32, false);
-			sprite = Sprite.Create(texture, new Rect(0, 0, tmpTex.width, tmpTex.height), new Vector2(0.5f, 0.5f));
+			if (m_loadedSprite != null) { Destroy(m_loadedSprite.texture); Destroy(m_loadedSprite); }
+			sprite = m_loadedSprite = Sprite.Create(texture, new Rect(0, 0, tmpTex.width, tmpTex.height), new Vector2(0.5f, 0.5f));
 			www.LoadImageIntoTexture(texture);
 			// URLs carrying "?v=" are shown but never cached, so each versioned request is
 			// downloaded again.
@@ -111,7 +114,8 @@ public class AnsycImage : Image
 		// decoded image.
 		Texture2D texture = new Texture2D(96, 96, TextureFormat.ARGB32, false);
 		texture.LoadImage(kv[path]);
-		sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+		if (m_loadedSprite != null) { Destroy(m_loadedSprite.texture); Destroy(m_loadedSprite); }
+		sprite = m_loadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 		done = true;
 		LuaManager.SendEventToLua("EVENT_ANSYC_IMAGE_LOADED", path, true);
 	}
@@ -140,7 +144,8 @@ public class AnsycImage : Image
 		{
             Texture2D texture = new Texture2D(0, 0, TextureFormat.ARGB32, false);
 			texture.LoadImage(bytes);
-			sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+			if (m_loadedSprite != null) { Destroy(m_loadedSprite.texture); Destroy(m_loadedSprite); }
+			sprite = m_loadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 			done = true;
 			LuaManager.SendEventToLua("EVENT_ANSYC_IMAGE_LOADED", "1#" + path, true);		
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
@@ -11,10 +12,12 @@ public class BackgroundLoader : MonoBehaviour
     private static BackgroundLoader instance;
 
     /// <summary>
-    /// Both tables are keyed by the worker thread's name; an entry in tasks is removed only after
-    /// the work returns, and that removal is how completion is signalled.
+    /// Both tables are keyed by the worker thread's name; an entry in tasks (shared with the worker
+    /// threads) is removed only after the work returns or throws, and that removal is how completion
+    /// is signalled.
     /// </summary>
-    private Dictionary<string, Action> tasks = new Dictionary<string, Action>();
+    private ConcurrentDictionary<string, Action> tasks = new ConcurrentDictionary<string, Action>();
+    private long lastStamp;
     private Dictionary<string, Action<string>> tasks_cb = new Dictionary<string, Action<string>>();
 
     public static BackgroundLoader Instance
@@ -32,15 +35,16 @@ public class BackgroundLoader : MonoBehaviour
 
     public bool StartLoad(System.Action work, System.Action<string> cb)
     {
-        // The key is a timestamp, so two starts within the same clock tick give the same key; the
-        // second one returns false and its work never runs.
-        string key = DateTime.UtcNow.ToFileTimeUtc().ToString();
+        // The key is a timestamp, moved past the last one so two starts within the same clock tick
+        // still get keys of their own.
+        lastStamp = Math.Max(DateTime.UtcNow.ToFileTimeUtc(), lastStamp + 1);
+        string key = lastStamp.ToString();
         if (tasks.ContainsKey(key))
         {
             return false;
         }
         Debug.Log("BackgroundLoader start work:" + key);
-        tasks.Add(key, work);
+        tasks.TryAdd(key, work);
         tasks_cb.Add(key, cb);
         StartCoroutine(Load(key));
         return true;
@@ -51,8 +55,9 @@ public class BackgroundLoader : MonoBehaviour
         string key = Thread.CurrentThread.Name;
         if (tasks.ContainsKey(key))
         {
-            tasks[key]();
-            tasks.Remove(key);
+            try { tasks[key](); }
+            catch (Exception e) { Debug.LogException(e); }
+            tasks.TryRemove(key, out _);
         }
     }
 
@@ -61,8 +66,8 @@ public class BackgroundLoader : MonoBehaviour
         Thread t = new Thread(RunInBackground);
         t.Name = key;
         t.Start();
-        // Polls once per frame so that the callback runs on the main thread. If work throws, its
-        // entry is never removed and the callback never fires.
+        // Polls once per frame so that the callback runs on the main thread; work that throws is
+        // logged and still ends here.
         while (tasks.ContainsKey(key))
         {
             yield return null;

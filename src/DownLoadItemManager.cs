@@ -22,7 +22,7 @@ internal class DownLoadItemManager
     //同时下载的上线
     private int MAX_DOWN_LIMIT = 6;
 
-    public DownLoadItemManager(){}
+    public DownLoadItemManager(){ GameObject.DontDestroyOnLoad(go); }
 
     static int timeout = 20;
 
@@ -85,6 +85,14 @@ internal class DownLoadItemManager
                     }
                 }
             }
+            //空出的位置给等待列表中不在下载中的
+            int next;
+            while (m_download_flag.Count < MAX_DOWN_LIMIT && (next = m_wait_list.FindIndex(w => !isDown(w.url))) >= 0)
+            {
+                stWaitData item = m_wait_list[next];
+                m_wait_list.RemoveAt(next);
+                DownloadItem(item.url, item.callBack, item.path, true, false, item.update_flag);
+            }
             Debug.Log("清理了" + l.Count + "个下载任务  " + index + "个等待下载任务");
             return true;
         }
@@ -118,11 +126,12 @@ internal class DownLoadItemManager
         {
             callback(url, finish_flag, false, bytes);
         }
-        //释放一个正在下载的空间给等待列表中的第一个
+        //释放一个正在下载的空间给等待列表中第一个不在下载中的，没有空出的位置则不取
 
-        if (m_wait_list.Count > 0)
+        int index = m_wait_list.FindIndex(w => !isDown(w.url));
+        if (index >= 0 && m_download_flag.Count < MAX_DOWN_LIMIT)
         {
-            stWaitData item = m_wait_list[0];
+            stWaitData item = m_wait_list[index];
             WebRequestDownloadItem webitem = go.AddComponent<WebRequestDownloadItem>();
             webitem.Init(item.url, item.path);
             m_download_flag.Add(item.url, webitem);

@@ -30,6 +30,9 @@ public class WebRequestDownloadItem : DownloadItem
     public void StopDownload()
     {
         StopAllCoroutines();
+        // Destroy() aborts and releases the request.
+        Destroy();
+        m_isStartDownload = false;
     }
     public string GetUrl()
     {

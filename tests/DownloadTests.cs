@@ -273,7 +273,8 @@ end
   public void DownloadManagerQueuesCachesAndSaves()
   {
     Dictionary<string, string> got = new Dictionary<string, string>();
-    Action<string, int, bool, byte[]> done = (u, flag, up, bytes) => got[u.Substring(url.Length)] = flag + " " + Encoding.UTF8.GetString(bytes);
+    int calls = 0;
+    Action<string, int, bool, byte[]> done = (u, flag, up, bytes) => { calls++; got[u.Substring(url.Length)] = flag + " " + Encoding.UTF8.GetString(bytes); };
     for (int i = 1; i <= 8; i++) {
       files["/q" + i] = Encoding.UTF8.GetBytes("q" + i);
       held.Add("/q" + i);
@@ -281,13 +282,15 @@ end
     files["/s"] = Encoding.UTF8.GetBytes("saved");
     DownLoadItemManager m = DownLoadItemManager.Instance;
     for (int i = 1; i <= 8; i++) m.DownloadItem(url + "/q" + i, done);
+    m.DownloadItem(url + "/q7", done);
     StepUntil(() => Hits("/", true) == 6, 3000);
     Thread.Sleep(100);
     Assert.Equal(6, Hits("/", true));
     Assert.True(m.isDown(url + "/q6") && !m.isDown(url + "/q7"));
     gate.Set();
-    StepUntil(() => got.Count == 8);
+    StepUntil(() => calls == 9);
     Assert.Equal(Enumerable.Range(1, 8).Select(i => "0 q" + i), Enumerable.Range(1, 8).Select(i => got["/q" + i]));
+    Assert.DoesNotContain(logs, l => l.StartsWith("Exception"));
 
     got.Clear();
     m.DownloadItem(url + "/q1", done);
@@ -300,7 +303,7 @@ end
     got.Clear();
     DownLoadItemManager.Instance.DownloadItem(url + "/s", done);
     Assert.Equal("0 saved", got["/s"]);
-    Assert.Equal(9, Hits("/", true));
+    Assert.Equal(10, Hits("/", true));
 
     files["/t.txt"] = Encoding.UTF8.GetBytes("text");
     files["/img.png"] = new Texture2D(5, 3).EncodeToPNG();
@@ -363,9 +366,14 @@ end
     Lay("version$2\n", new object[0], many.ToArray());
     Lua("FU:CheckUpdate('" + url + "', nil)", "EVENT_UPDATE_PROGRESS");
     StepUntil(() => Hits("/main/f", true) == 6, 3000);
+    files["/plain"] = Encoding.UTF8.GetBytes("plain");
+    string plain = null;
+    DownLoadItemManager.Instance.DownloadItem(url + "/plain", (u, flag, up, bytes) => plain = flag + " " + Encoding.UTF8.GetString(bytes));
     Lua("FU:StopUpdate()", "EVENT_UPDATE_ERROR");
     gate.Set();
     for (int i = 0; i < 20; i++) { EngineHost.Step(); Thread.Sleep(5); }
+    StepUntil(() => plain != null, 3000);
+    Assert.Equal("0 plain", plain);
     Assert.Equal("EVENT_UPDATE_ERROR 4", Events()[^1]);
     Assert.Single(Events().Where(e => e.StartsWith("EVENT_UPDATE_PROGRESS")));
     Assert.Equal(6, Hits("/main/f", true));

@@ -84,6 +84,13 @@ public class MediaTests : EngineTest
     Assert.NotNull(image.sprite);
     Assert.Equal(new[] { "EVENT_ANSYC_IMAGE_LOADED 1#" + host + "/a.png true" }, events);
     Assert.Equal(files["/a.png"], File.ReadAllBytes(DownloadFolder() + AssetBundleUtility.GetMd5ByUrl(host + "/a.png")));
+
+    // The next address replaces the sprite: the one loaded before goes with its texture.
+    Sprite first = image.sprite;
+    files["/b.png"] = Png(8, 8);
+    image.StartLoadUrl(host + "/b.png");
+    StepUntil(() => events.Count == 2);
+    Assert.True(first == null && first.texture == null && image.sprite != null);
   }
 
   [Fact]

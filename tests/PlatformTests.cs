@@ -134,6 +134,10 @@ return CS.BackgroundLoader.Instance:StartLoad(function() worker = Thread.Current
     Assert.True(long.Parse(done[0]) > 0);
     Assert.Equal(main.ToString(), done[1]);
     Assert.NotEqual(main.ToString(), done[2]);
+    // Work that throws still ends with its callback.
+    string failed = null;
+    Assert.True(BackgroundLoader.Instance.StartLoad(() => throw new System.InvalidOperationException("work fails"), key => failed = key));
+    StepUntil(() => failed != null);
   }
 
   [Fact]

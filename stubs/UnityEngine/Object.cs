@@ -24,6 +24,8 @@ namespace UnityEngine
     /// Destroyed at the end of the frame in which t seconds have passed.
     public static void Destroy(Object obj, float t) { if (!ReferenceEquals(obj, null)) EngineHost.ScheduleDestroy(obj, Time.time + t); }
     public static void DestroyImmediate(Object obj) { if (!ReferenceEquals(obj, null)) obj.DestroyNow(); }
+    /// No scenes here, so nothing is unloaded with one.
+    public static void DontDestroyOnLoad(Object target) { }
 
     /// A GameObject is copied with its components (fields copied) and children, named "(Clone)".
     public static Object Instantiate(Object original) { return ((GameObject)original).Clone(); }
