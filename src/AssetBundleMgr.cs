@@ -153,32 +153,26 @@ public class AssetBundleMgr
     public static void RemoveModuleFiles(string module)
     {
         string folder = AssetBundleUtility.GetFileFolder() + "/";
-        FileStream fs = new FileStream(folder + AssetBundleUtility.fileName, FileMode.OpenOrCreate);
-        StreamReader sr = new StreamReader(fs);
-        try
+        using FileStream fs = new FileStream(folder + AssetBundleUtility.fileName, FileMode.OpenOrCreate);
+        using StreamReader sr = new StreamReader(fs);
+        while (!sr.EndOfStream)
         {
-            while (!sr.EndOfStream)
+            string str = sr.ReadLine();
+            if (string.IsNullOrEmpty(str)) continue;
+            string[] str_infos = str.Split('|');
+            // Each index line has the form "module|...|file", and the third field is a path
+            // relative to the file folder. A line with fewer than three fields throws.
+            if (module == str_infos[0].Trim())
             {
-                string str = sr.ReadLine();
-                if (string.IsNullOrEmpty(str)) continue;
-                string[] str_infos = str.Split('|');
-                // Each index line has the form "module|...|file", and the third field is a path
-                // relative to the file folder. A line with fewer than three fields throws.
-                if (module == str_infos[0].Trim())
+                string file = folder + str_infos[2].Trim();
+                if (File.Exists(file))
                 {
-                    string file = folder + str_infos[2].Trim();
-                    if (File.Exists(file))
-                    {
-                        File.Delete(file);
-                    }
+                    File.Delete(file);
                 }
             }
         }
-        finally
-        {
-            sr.Close();
-            fs.Close();
-        }
+        sr.Close();
+        fs.Close();
     }
 
     public static void LoadModuleDependencyInfo()
