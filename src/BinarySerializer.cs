@@ -350,7 +350,7 @@ public class BinarySerializerReader : ISerializer
 /// </summary>
 public class BinarySerializerWriter : ISerializer
 {
-	public const int c_iStringLength = 1024;
+	public const int c_iStringLength = BinarySerializerReader.c_iStringLength - 1; //读取端连同结尾的0最多读4096字节
 
 	protected BinaryWriter m_Writer = null; 
 	protected int m_iStringPosition = 0;

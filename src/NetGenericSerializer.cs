@@ -82,13 +82,13 @@ public class GenericSerializer
 
     private void SetIntValue(ISerializer ser, object value)
     {
-        int b = Convert.ToInt32(value);
+        int b = value is uint ? (int)(uint)value : Convert.ToInt32(value);
         ser.Serialize(ref b);
     }
 
     private void SetULongValue(ISerializer ser, object value)
     {
-        ulong b = Convert.ToUInt64(value);
+        ulong b = value is long ? (ulong)(long)value : Convert.ToUInt64(value);
         ser.Serialize(ref b);
     }
 

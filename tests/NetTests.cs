@@ -96,8 +96,8 @@ public class NetTests : EngineTest
     Assert.Equal(9, seen);
   }
 
-  // A server that answers the handshake with the given byte changed; gives back what the client sent.
-  static byte[] FakeServer(int index, byte value, out int fakePort, out TcpListener listener)
+  // A server that answers the handshake with the given byte changed, then serves (default: waits); gives back what the client sent.
+  static byte[] FakeServer(int index, byte value, out int fakePort, out TcpListener listener, Action<NetworkStream> serve = null)
   {
     TcpListener l = listener = new TcpListener(IPAddress.Loopback, 0);
     l.Start();
@@ -113,7 +113,7 @@ public class NetTests : EngineTest
         byte[] answer = { 20, 2, 0, 1, 0, 1, 0, 4, 1, 2, 3, 4, 0, 0, 0, 0, 0, 0, 0, 0 };
         answer[index] = value;
         ns.Write(answer, 0, 20);
-        Thread.Sleep(5000);
+        (serve ?? (_ => Thread.Sleep(5000)))(ns);
       }
       catch (Exception) { }
     }) { IsBackground = true }.Start();
@@ -186,6 +186,39 @@ public class NetTests : EngineTest
     Assert.Equal(S.NotReachable, states[0]);
   }
 
+  [Fact]
+  public void SendsWaitingOnAFullSocketGoOutWholeAndInOrder()
+  {
+    // The server takes little and reads nothing for a second, so sends stay pending over frames; then it reads it all.
+    byte[][] packs = Enumerable.Range(1, 300).Select(k => Enumerable.Range(0, 10000).Select(i => (byte)(i * k)).ToArray()).ToArray();
+    byte[] wire = packs.SelectMany(p => new byte[] { 0x10, 0x27 }.Concat(p)).ToArray(), got = new byte[wire.Length];
+    bool done = false;
+    int fakePort;
+    TcpListener l;
+    FakeServer(5, 2, out fakePort, out l, ns => { Thread.Sleep(1000); ns.ReadExactly(got); done = true; });
+    l.Server.ReceiveBufferSize = 1;
+    try
+    {
+      Connect("127.0.0.1", fakePort);
+      foreach (byte[][] frame in packs.Chunk(20))
+      {
+        foreach (byte[] p in frame)
+        {
+          NetInterface.BeginSend();
+          NetInterface.WriteBytes(p, 0, p.Length);
+          NetInterface.EndSend();
+        }
+        EngineHost.Step();
+      }
+      StepUntil(() => done);
+      Assert.Equal(wire, got);
+    }
+    finally
+    {
+      l.Stop();
+    }
+  }
+
   static byte[] Frame(byte v, int n)
   {
     byte[] b = new byte[n + 2];
@@ -207,12 +240,13 @@ public class NetTests : EngineTest
       send.Serializer.Serialize(Frame((byte)p[0], p[1]), 2, p[1]);
       send.EndSend();
     }
+    send.SendPacket(new byte[] { 4, 4, 4 }, 3); // the caller's own buffer
     List<byte> wire = new List<byte>();
     byte[] buf = new byte[64];
     for (int n; (n = send.ReadSendData(buf)) > 0; )
       wire.AddRange(buf.Take(n));
     byte[] frames = packs.SelectMany(p => Frame((byte)p[0], p[1])).ToArray();
-    Assert.Equal(frames, wire);
+    Assert.Equal(frames.Concat(Frame(4, 3)), wire);
 
     // Receive: a piece that does not fit waits whole, later pieces behind it; a 2-byte packet is read.
     NetPacketMessage receive = new NetPacketMessage(16, 64, false);
@@ -230,12 +264,12 @@ public class NetTests : EngineTest
   }
 
   [Fact]
-  public void BurstsBeyondTheRingBufferEchoWhole()
+  public void BurstsOfFullSizePacketsEchoWhole()
   {
     List<byte[]> got = new List<byte[]>();
     NetInterface.Instance.RegisterNetMessage(5, g => got.Add(NetInterface.ReadBytes((int)(NetInterface.GetLength() - NetInterface.GetPosion()))));
     Connect("localhost", port);
-    byte[][] sent = Enumerable.Range(1, 3).Select(k => Enumerable.Range(0, 30000).Select(i => (byte)(i * k)).ToArray()).ToArray();
+    byte[][] sent = Enumerable.Range(1, 3).Select(k => Enumerable.Range(0, 65000).Select(i => (byte)(i * k)).ToArray()).ToArray();
     foreach (byte[] b in sent)
     {
       NetInterface.BeginSend();

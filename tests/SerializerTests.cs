@@ -24,7 +24,7 @@ public class SerializerTests
   {
     byte b = 200; short sh = -3; ushort us = 65000; int i = -7; uint ui = 0xDEADBEEF; long l = -1L << 40; ulong ul = ulong.MaxValue;
     float f = 1.5f; double d = Math.PI; bool bo = true; char c = 'x';
-    string s1 = "hello", s2 = "ell", s3 = null, u8 = "中文 utf8";
+    string s1 = "hello", s2 = "ell", s3 = null, u8 = "中文 utf8" + new string('长', 1300); // 3911 bytes
     Color32 clr = new Color32 { r = 1, g = 2, b = 3, a = 4 }; Vector3 v3 = new Vector3(1, 2, 3);
     Rect rc = new Rect(1, 2, 3, 4); RectInt ri = new RectInt(1, 2, 3, 4);
     ENetConnectState st = ENetConnectState.OffseLine;
@@ -50,7 +50,7 @@ public class SerializerTests
     Assert.Equal(bytes.Length, r.Length());
     Assert.Equal((byte)200, b); Assert.Equal(-3, sh); Assert.Equal(65000, us); Assert.Equal(-7, i); Assert.Equal(0xDEADBEEF, ui);
     Assert.Equal(-1L << 40, l); Assert.Equal(ulong.MaxValue, ul); Assert.Equal(1.5f, f); Assert.Equal(Math.PI, d); Assert.True(bo); Assert.Equal('x', c);
-    Assert.Equal("hello", s1); Assert.Equal("ell", s2); Assert.Equal(string.Empty, s3); Assert.Equal("中文 utf8", u8);
+    Assert.Equal("hello", s1); Assert.Equal("ell", s2); Assert.Equal(string.Empty, s3); Assert.Equal("中文 utf8" + new string('长', 1300), u8);
     Assert.Equal(new byte[] { 1, 2, 3, 4 }, new[] { clr.r, clr.g, clr.b, clr.a });
     Assert.Equal(new Vector3(1, 2, 3), v3); Assert.Equal(new Rect(1, 2, 3, 4), rc); Assert.Equal(new RectInt(1, 2, 3, 4), ri);
     Assert.Equal(ENetConnectState.OffseLine, st);
@@ -88,16 +88,16 @@ public class SerializerTests
   [Fact]
   public void GenericSerializerWritesEachMappedType()
   {
-    object[] values = { true, (byte)1, (short)2, (ushort)3, 4, 5u, 6L, 7UL, 8f, 9.0, "s", new NetUTF8String("u"), new NetCharArrayString("ab", 4), new object() };
+    object[] values = { true, (byte)1, (short)2, (ushort)3, 4, 3000000000u, -6L, 7UL, 8f, 9.0, "s", new NetUTF8String("u"), new NetCharArrayString("ab", 4), new object() };
     byte[] bytes = Write(w => { foreach (object v in values) GenericSerializer.Instance.SerializerObject(w, v); });
     // bool 1, byte 1, short 2, ushort 2, int 4, uint 4, long 8, ulong 8, float 4, double 8, string 8, utf8 2, chars 4; unmapped 0
     Assert.Equal(4 + 56 + 2, bytes.Length);
     ISerializer r = Reader(bytes);
-    bool bo = false; byte b = 0; short s = 0; ushort us = 0; int i = 0, ui = 0; ulong l = 0, ul = 0; float f = 0; double d = 0; string str = null, u8 = null;
+    bool bo = false; byte b = 0; short s = 0; ushort us = 0; int i = 0; uint ui = 0; ulong l = 0, ul = 0; float f = 0; double d = 0; string str = null, u8 = null;
     r.Serialize(ref bo); r.Serialize(ref b); r.Serialize(ref s); r.Serialize(ref us); r.Serialize(ref i); r.Serialize(ref ui);
     r.Serialize(ref l); r.Serialize(ref ul); r.Serialize(ref f); r.Serialize(ref d); r.Serialize(ref str); r.SerializeUTF8String(ref u8);
     Assert.Equal("ab", NetGlobal.ReadCharArray(r, 4));
-    Assert.Equal(new object[] { true, (byte)1, (short)2, (ushort)3, 4, 5, 6UL, 7UL, 8f, 9.0, "s", "u" }, new object[] { bo, b, s, us, i, ui, l, ul, f, d, str, u8 });
+    Assert.Equal(new object[] { true, (byte)1, (short)2, (ushort)3, 4, 3000000000u, unchecked((ulong)-6L), 7UL, 8f, 9.0, "s", "u" }, new object[] { bo, b, s, us, i, ui, l, ul, f, d, str, u8 });
     Assert.Null(Record.Exception(() => GenericSerializer.Instance.SerializerObject(null, 1)));
   }
 

@@ -200,7 +200,7 @@ namespace NetFrameWork
 
         public int Read(MemoryStream stream)
         {
-            if (m_iDataSize < 4)
+            if (m_iDataSize < sizeof(System.UInt16))
             {
                 return -1;
             }

@@ -13,6 +13,7 @@ namespace NetFrameWork
 
         private byte[] m_SendBuffer = new byte[65535];
         private byte[] m_ReceiveBuffer = new byte[65535];
+        private volatile bool m_IsSending = false; //异步发送未完成时m_SendBuffer仍在使用
 
         private Socket m_ClientSocket = null;
 
@@ -117,9 +118,10 @@ namespace NetFrameWork
 
         public void SendPacket(PacketBase packet)
         {
-            int iLen = NetPacketMessage.Send.PackToByteDatas(packet, m_SendBuffer);
+            byte[] bDatas = new byte[m_SendBuffer.Length]; //m_SendBuffer可能仍在异步发送中
+            int iLen = NetPacketMessage.Send.PackToByteDatas(packet, bDatas);
             Debug.Log("===================================NetConnect SendPacket size:" + iLen);
-            m_ClientSocket.Send(m_SendBuffer, iLen, SocketFlags.None);
+            m_ClientSocket.Send(bDatas, iLen, SocketFlags.None);
         }
 
         public bool ReceivePacketSysInfo(STPkgSysInfo sysInfo)
@@ -200,12 +202,10 @@ namespace NetFrameWork
                 {
                     Socket socket = m_ClientSocket;
                     m_ClientSocket = null;
-                    if (socket.Connected == true)
-                    {
-                        socket.Close();
-                    }
+                    socket.Close();
 
                     m_IsSendFirstPacket = false;
+                    m_IsSending = false;
 
                     m_NetState = ENetConnectState.None;
                 }
@@ -249,15 +249,17 @@ namespace NetFrameWork
                 return true;
             }
 
-            int iLen = NetPacketMessage.Send.ReadSendData(m_SendBuffer);
+            int iLen = m_IsSending ? 0 : NetPacketMessage.Send.ReadSendData(m_SendBuffer); //发送中由AsyncSendCallback接着发送
             if (iLen > 0)
             {
                 try
                 {
+                    m_IsSending = true;
                     m_ClientSocket.BeginSend(m_SendBuffer, 0, iLen, SocketFlags.None, AsyncSendCallback, m_ClientSocket);
                 }
                 catch (SocketException ex)
                 {
+                    m_IsSending = false;
                     // 10053, 10054, 10061
                     NetGlobal.Log(string.Format("reconnected is {0} error", ex.ErrorCode));
                 }
@@ -268,6 +270,8 @@ namespace NetFrameWork
 
         private void AsyncSendCallback(IAsyncResult result)
         {
+            if (result.AsyncState != m_ClientSocket) //已关闭的socket
+                return;
             try
             {
                 //牢记EndSend的用法，否则发送会非常慢，且不报错。
@@ -277,6 +281,10 @@ namespace NetFrameWork
                 if (iLen > 0)
                 {
                     m_ClientSocket.BeginSend(m_SendBuffer, 0, iLen, SocketFlags.None, AsyncSendCallback, m_ClientSocket);
+                }
+                else
+                {
+                    m_IsSending = false;
                 }
             }
             catch (SocketException ex)
@@ -296,6 +304,8 @@ namespace NetFrameWork
             NetGlobal.Log("Connect Result" + result);
 
             Socket socket = result.AsyncState as Socket;
+            if (socket != m_ClientSocket) //已关闭的socket
+                return;
             try
             {
                 //牢记EndConnect的用法

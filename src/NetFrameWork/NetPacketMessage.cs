@@ -111,12 +111,12 @@ namespace NetFrameWork
             {
                 if (m_Encoder != null)
                 {
-                    m_Encoder.Encode(m_StreamBuffers, packSize);
+                    m_Encoder.Encode(buffer, packSize);
                 }
-                bool bRet = m_Waits.Count == 0 && m_RingBuffer.WritePack(m_StreamBuffers, packSize);
+                bool bRet = m_Waits.Count == 0 && m_RingBuffer.WritePack(buffer, packSize);
                 if (!bRet)
                 {
-                    AddWaitPacket(m_StreamBuffers, packSize);
+                    AddWaitPacket(buffer, packSize);
                 }
             }
         }
@@ -199,7 +199,7 @@ namespace NetFrameWork
         {
             lock (m_RingBufferlocker)
             {
-                if (m_RingBuffer.DataSize < c_iPackHeaderSize)
+                if (m_RingBuffer.DataSize < sizeof(UInt16))
                 {
                     return null;
                 }

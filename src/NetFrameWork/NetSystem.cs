@@ -31,8 +31,8 @@ namespace NetFrameWork
         /// </summary>
         public void Init()
         {
-            senderPacketMessage = new NetPacketMessage(c_MaxPacketSize, c_PacketBufferSize, true);
-            receiverPacketMessage = new NetPacketMessage(c_MaxPacketSize, c_PacketBufferSize, false);
+            senderPacketMessage = new NetPacketMessage(c_PacketBufferSize, c_MaxPacketSize, true);
+            receiverPacketMessage = new NetPacketMessage(c_PacketBufferSize, c_MaxPacketSize, false);
             m_NetConnect.SetNetStateEvent(OnNetStateEvent);
         }
 
@@ -112,6 +112,7 @@ namespace NetFrameWork
             {
                 NetGlobal.LogError(string.Format("Connect() : recv() sys info return {0}", iDataLen));
                 m_NetConnect.CloseConnect();
+                return 0;
             }
             bool bChangeWork = true;
             ISerializer serializer = NetPacketMessage.Receive.BuildSerializer(bData, iDataLen);

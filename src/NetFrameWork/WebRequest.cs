@@ -113,7 +113,7 @@ namespace NetFrameWork
         IEnumerator SendWWWGet(string _url, Action<bool, int, float> callback, string data = null, int tag = 0)
         {
             string url = _url;
-            if (!_url.StartsWith("http:"))
+            if (!_url.StartsWith("http"))
                 url = "file://" + url;
             if (data != null && data != string.Empty)
             {
@@ -137,7 +137,7 @@ namespace NetFrameWork
             }
             // The local file is deleted whether or not loading succeeded, so it cannot be
             // replayed.
-            if (!_url.StartsWith("http:"))
+            if (!_url.StartsWith("http"))
                 IOManager.Instance.DeleteFile(_url);
         }
         IEnumerator SendFilePost(string _url, long guid, Action<bool, int, string> callback, string file = null, int tag = 0)
