@@ -144,7 +144,7 @@ public class RecordMgr
 
   public static void WaveFileToMP3File(string waveFileName, string mp3FileName, NAudio.Lame.LAMEPreset bitRate = NAudio.Lame.LAMEPreset.ABR_32)
   {
-    using (NAudio.Wave.BRIRERA.WaveFileReader reader = new NAudio.Wave.BRIRERA.WaveFileReader(waveFileName)) {
+    using (NAudio.Wave.WaveFileReader reader = new NAudio.Wave.WaveFileReader(waveFileName)) {
       using (NAudio.Lame.LameMP3FileWriter writer = new NAudio.Lame.LameMP3FileWriter(mp3FileName, reader.WaveFormat, bitRate)) {
         ExtendUtility.CopyTo(reader, writer);
       }
@@ -153,7 +153,7 @@ public class RecordMgr
 
   public static void WaveBytesToMP3File(System.IO.MemoryStream memoryStream, string mp3FileName, NAudio.Lame.LAMEPreset bitRate = NAudio.Lame.LAMEPreset.ABR_32)
   {
-    using (NAudio.Wave.BRIRERA.WaveFileReader reader = new NAudio.Wave.BRIRERA.WaveFileReader(memoryStream)) {
+    using (NAudio.Wave.WaveFileReader reader = new NAudio.Wave.WaveFileReader(memoryStream)) {
       using (NAudio.Lame.LameMP3FileWriter writer = new NAudio.Lame.LameMP3FileWriter(mp3FileName, reader.WaveFormat, bitRate)) {
         ExtendUtility.CopyTo(reader, writer);
       }

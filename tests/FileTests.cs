@@ -1,5 +1,5 @@
 using System.IO;
-using NAudio.Wave.BRIRERA;
+using NAudio.Wave;
 using Xunit;
 
 [Collection("engine")]

@@ -1,3 +1,4 @@
+extern alias NAudioCore;
 using System;
 using System.IO;
 using System.Linq;
@@ -59,8 +60,8 @@ public class VoiceCaptureTests : EngineTest
     Assert.Equal(clip.length, RecordMgr.playRecord(clip));
 
     byte[] wav = RecordMgr.EncodeToWAV(clip).ToArray();
-    using (var reader = new NAudio.Wave.WaveFileReader(new MemoryStream(wav))) {
-      Assert.Equal(NAudio.Wave.WaveFormatEncoding.Pcm, reader.WaveFormat.Encoding);
+    using (var reader = new NAudioCore::NAudio.Wave.WaveFileReader(new MemoryStream(wav))) {
+      Assert.Equal(NAudioCore::NAudio.Wave.WaveFormatEncoding.Pcm, reader.WaveFormat.Encoding);
       Assert.Equal(16, reader.WaveFormat.BitsPerSample);
       Assert.Equal(14400, reader.WaveFormat.SampleRate);
       Assert.Equal(1, reader.WaveFormat.Channels);

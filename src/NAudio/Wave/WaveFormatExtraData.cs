@@ -1,9 +1,8 @@
 using System.IO;
 using System.Runtime.InteropServices;
-using NAudio.Wave.BRIRERA;
 using UnityEngine;
 
-namespace NAudio.Wave.BRIRERA
+namespace NAudio.Wave
 {
     [StructLayout(LayoutKind.Sequential, Pack = 2)]
     public class WaveFormatExtraData : WaveFormat
