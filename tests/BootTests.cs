@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static TestSupport;
 
-// The boot through Init (gaps §5), and the rules it rests on: first run against a later run, log
+// The boot through Init, and the rules it rests on: first run against a later run, log
 // rotation, a missing main bundle, a damaged init.7z.
 [Collection("engine")]
 public class BootTests : EngineTest

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using static TestSupport;
 
-// Issue 6's jobs (async images, HTTP requests, voice upload and play, replays) against an
+// The media jobs (async images, HTTP requests, voice upload and play, replays) against an
 // HttpListener on 127.0.0.1, then the rules they rest on.
 [Collection("engine")]
 public class MediaTests : EngineTest

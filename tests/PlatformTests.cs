@@ -7,7 +7,7 @@ using XLua;
 using Xunit;
 using static TestSupport;
 
-// The Lua surface of issue 9: MultiPlatform against the Android stand-in (Lua plays the native side
+// The platform jobs' Lua surface: MultiPlatform against the Android stand-in (Lua plays the native side
 // through UnitySendMessage), PointerButton and the Armature through their wrappers, BackgroundLoader.
 [Collection("engine")]
 public class PlatformTests : EngineTest
