@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// 截取屏幕区域，叠加一张贴图后保存为 saveFlodName/captureName.siveFormat
+/// 截取屏幕区域，叠加一张贴图后保存为 saveFolderName/captureName.saveFormat
 /// </summary>
 public class CaptureTexture : MonoBehaviour
 {
@@ -28,12 +28,12 @@ public class CaptureTexture : MonoBehaviour
         get { return s_IsRun; }
     }
 
-    public void TextureTwoTransToOne(Rect oriRect, string captureName, string siveFormat, string saveFlodName, Texture2D overlay, Rect overlayRect, string textOverlay)
+    public void TextureTwoTransToOne(Rect oriRect, string captureName, string saveFormat, string saveFolderName, Texture2D overlay, Rect overlayRect, string textOverlay)
     {
         if (s_IsRun)
             return;
         s_IsRun = true;
-        StartCoroutine(Capture(oriRect, saveFlodName + "/" + captureName + "." + siveFormat, siveFormat.ToLower() == "jpg", overlay, overlayRect));
+        StartCoroutine(Capture(oriRect, saveFolderName + "/" + captureName + "." + saveFormat, saveFormat.ToLower() == "jpg", overlay, overlayRect));
     }
 
     IEnumerator Capture(Rect oriRect, string fileName, bool isJpg, Texture2D overlay, Rect overlayRect)

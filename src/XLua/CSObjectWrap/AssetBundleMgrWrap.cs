@@ -272,9 +272,9 @@ namespace XLua.CSObjectWrap
                     // The HashSet must be passed from Lua as the C# object itself at position 2.
                     // If the translator returns something of another type, the cast throws and the
                     // catch reports it as a Lua error.
-                    System.Collections.Generic.HashSet<string> _models = (System.Collections.Generic.HashSet<string>)translator.GetObject(L, 2, typeof(System.Collections.Generic.HashSet<string>));
+                    System.Collections.Generic.HashSet<string> _modules = (System.Collections.Generic.HashSet<string>)translator.GetObject(L, 2, typeof(System.Collections.Generic.HashSet<string>));
                     
-                    AssetBundleMgr.SaveOwnedModulesFile( _localPath, _models );
+                    AssetBundleMgr.SaveOwnedModulesFile( _localPath, _modules );
                     
                     
                     
@@ -577,11 +577,11 @@ namespace XLua.CSObjectWrap
                 // explicitly.
                 if(XLua.LuaDLL.Lua.lua_gettop(L) == 3 && (XLua.LuaDLL.Lua.lua_isnil(L, 1) || XLua.LuaDLL.Lua.lua_type(L, 1) == LuaTypes.LUA_TSTRING) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING) && (XLua.LuaDLL.Lua.lua_isnil(L, 3) || XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TSTRING))
                 {
-                    string _moduleName = LuaAPI.lua_tostring(L, 1);
-                    string _path = LuaAPI.lua_tostring(L, 2);
-                    string _assetName = LuaAPI.lua_tostring(L, 3);
+                    string _paramName = LuaAPI.lua_tostring(L, 1);
+                    string _assetName = LuaAPI.lua_tostring(L, 2);
+                    string _moduleName = LuaAPI.lua_tostring(L, 3);
                     
-                        UnityEngine.Object gen_ret = AssetBundleMgr.GetAsset( _moduleName, _path, _assetName );
+                        UnityEngine.Object gen_ret = AssetBundleMgr.GetAsset( _paramName, _assetName, _moduleName );
                         // The loaded object is pushed through the translator, so Lua receives a
                         // reference to the Unity object rather than a copy of its data.
                         translator.Push(L, gen_ret);
@@ -593,10 +593,10 @@ namespace XLua.CSObjectWrap
                 }
                 if(XLua.LuaDLL.Lua.lua_gettop(L) == 2 && (XLua.LuaDLL.Lua.lua_isnil(L, 1) || XLua.LuaDLL.Lua.lua_type(L, 1) == LuaTypes.LUA_TSTRING) && (XLua.LuaDLL.Lua.lua_isnil(L, 2) || XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING))
                 {
-                    string _moduleName = LuaAPI.lua_tostring(L, 1);
-                    string _path = LuaAPI.lua_tostring(L, 2);
+                    string _paramName = LuaAPI.lua_tostring(L, 1);
+                    string _assetName = LuaAPI.lua_tostring(L, 2);
                     
-                        UnityEngine.Object gen_ret = AssetBundleMgr.GetAsset( _moduleName, _path );
+                        UnityEngine.Object gen_ret = AssetBundleMgr.GetAsset( _paramName, _assetName );
                         translator.Push(L, gen_ret);
                         
                     
@@ -606,9 +606,9 @@ namespace XLua.CSObjectWrap
                 }
                 if(XLua.LuaDLL.Lua.lua_gettop(L) == 1 && (XLua.LuaDLL.Lua.lua_isnil(L, 1) || XLua.LuaDLL.Lua.lua_type(L, 1) == LuaTypes.LUA_TSTRING))
                 {
-                    string _moduleName = LuaAPI.lua_tostring(L, 1);
+                    string _paramName = LuaAPI.lua_tostring(L, 1);
                     
-                        UnityEngine.Object gen_ret = AssetBundleMgr.GetAsset( _moduleName );
+                        UnityEngine.Object gen_ret = AssetBundleMgr.GetAsset( _paramName );
                         translator.Push(L, gen_ret);
                         
                     
@@ -637,9 +637,9 @@ namespace XLua.CSObjectWrap
             
                 {
                     // Only one argument is read, and a missing argument arrives as null.
-                    string _assetName = LuaAPI.lua_tostring(L, 1);
+                    string _paramName = LuaAPI.lua_tostring(L, 1);
                     
-                        UnityEngine.Object gen_ret = AssetBundleMgr.GetLuaAsset( _assetName );
+                        UnityEngine.Object gen_ret = AssetBundleMgr.GetLuaAsset( _paramName );
                         translator.Push(L, gen_ret);
                         
                     
@@ -782,10 +782,10 @@ namespace XLua.CSObjectWrap
                     // The bundle must be a userdata the translator can map back to a
                     // UnityEngine.AssetBundle, for example the value returned by LoadAssetBundle.
                     // The name at position 2 goes through lua_tostring without any check.
-                    UnityEngine.AssetBundle _b = (UnityEngine.AssetBundle)translator.GetObject(L, 1, typeof(UnityEngine.AssetBundle));
+                    UnityEngine.AssetBundle _ab = (UnityEngine.AssetBundle)translator.GetObject(L, 1, typeof(UnityEngine.AssetBundle));
                     string _name = LuaAPI.lua_tostring(L, 2);
                     
-                        UnityEngine.Object gen_ret = AssetBundleMgr.LoadAsset( _b, _name );
+                        UnityEngine.Object gen_ret = AssetBundleMgr.LoadAsset( _ab, _name );
                         translator.Push(L, gen_ret);
                         
                     

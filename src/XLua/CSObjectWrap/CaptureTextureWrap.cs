@@ -63,13 +63,13 @@ namespace XLua.CSObjectWrap
                 // directly with lua_tostring.
                 UnityEngine.Rect _oriRect;translator.Get(L, 2, out _oriRect);
                 string _captureName = LuaAPI.lua_tostring(L, 3);
-                string _siveFormat = LuaAPI.lua_tostring(L, 4);
-                string _saveFlodName = LuaAPI.lua_tostring(L, 5);
+                string _saveFormat = LuaAPI.lua_tostring(L, 4);
+                string _saveFolderName = LuaAPI.lua_tostring(L, 5);
                 UnityEngine.Texture2D _overlay = (UnityEngine.Texture2D)translator.GetObject(L, 6, typeof(UnityEngine.Texture2D));
                 UnityEngine.Rect _overlayRect;translator.Get(L, 7, out _overlayRect);
                 string _textOverlay = LuaAPI.lua_tostring(L, 8);
                 
-                gen_to_be_invoked.TextureTwoTransToOne( _oriRect, _captureName, _siveFormat, _saveFlodName, _overlay, _overlayRect, _textOverlay );
+                gen_to_be_invoked.TextureTwoTransToOne( _oriRect, _captureName, _saveFormat, _saveFolderName, _overlay, _overlayRect, _textOverlay );
                 
                 
                 

@@ -29,40 +29,40 @@ namespace XLua.CSObjectWrap
 			// must match the RegisterFunc calls below, so update them whenever an entry is added
 			// or removed.
 			Utils.BeginObjectRegister(typeof(DragonBones.Armature), L, translator, 0, 11, 15, 8, -1);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "Dispose", (XLua.LuaDLL.lua_CSFunction)_m_Dispose);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "AdvanceTime", (XLua.LuaDLL.lua_CSFunction)_m_AdvanceTime);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "InvalidUpdate", (XLua.LuaDLL.lua_CSFunction)_m_InvalidUpdate);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "ContainsPoint", (XLua.LuaDLL.lua_CSFunction)_m_ContainsPoint);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "IntersectsSegment", (XLua.LuaDLL.lua_CSFunction)_m_IntersectsSegment);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetBone", (XLua.LuaDLL.lua_CSFunction)_m_GetBone);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetBoneByDisplay", (XLua.LuaDLL.lua_CSFunction)_m_GetBoneByDisplay);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetSlot", (XLua.LuaDLL.lua_CSFunction)_m_GetSlot);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetSlotByDisplay", (XLua.LuaDLL.lua_CSFunction)_m_GetSlotByDisplay);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetBones", (XLua.LuaDLL.lua_CSFunction)_m_GetBones);
-			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetSlots", (XLua.LuaDLL.lua_CSFunction)_m_GetSlots);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "flipX", (XLua.LuaDLL.lua_CSFunction)_g_get_flipX);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "flipY", (XLua.LuaDLL.lua_CSFunction)_g_get_flipY);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "cacheFrameRate", (XLua.LuaDLL.lua_CSFunction)_g_get_cacheFrameRate);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "name", (XLua.LuaDLL.lua_CSFunction)_g_get_name);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "armatureData", (XLua.LuaDLL.lua_CSFunction)_g_get_armatureData);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "animation", (XLua.LuaDLL.lua_CSFunction)_g_get_animation);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "proxy", (XLua.LuaDLL.lua_CSFunction)_g_get_proxy);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "eventDispatcher", (XLua.LuaDLL.lua_CSFunction)_g_get_eventDispatcher);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "display", (XLua.LuaDLL.lua_CSFunction)_g_get_display);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "replacedTexture", (XLua.LuaDLL.lua_CSFunction)_g_get_replacedTexture);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "clock", (XLua.LuaDLL.lua_CSFunction)_g_get_clock);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "parent", (XLua.LuaDLL.lua_CSFunction)_g_get_parent);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "inheritAnimation", (XLua.LuaDLL.lua_CSFunction)_g_get_inheritAnimation);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "userData", (XLua.LuaDLL.lua_CSFunction)_g_get_userData);
-			Utils.RegisterFunc(L, Utils.GETTER_IDX, "_armatureData", (XLua.LuaDLL.lua_CSFunction)_g_get__armatureData);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "flipX", (XLua.LuaDLL.lua_CSFunction)_s_set_flipX);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "flipY", (XLua.LuaDLL.lua_CSFunction)_s_set_flipY);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "cacheFrameRate", (XLua.LuaDLL.lua_CSFunction)_s_set_cacheFrameRate);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "replacedTexture", (XLua.LuaDLL.lua_CSFunction)_s_set_replacedTexture);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "clock", (XLua.LuaDLL.lua_CSFunction)_s_set_clock);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "inheritAnimation", (XLua.LuaDLL.lua_CSFunction)_s_set_inheritAnimation);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "userData", (XLua.LuaDLL.lua_CSFunction)_s_set_userData);
-			Utils.RegisterFunc(L, Utils.SETTER_IDX, "_armatureData", (XLua.LuaDLL.lua_CSFunction)_s_set__armatureData);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "Dispose", _m_Dispose);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "AdvanceTime", _m_AdvanceTime);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "InvalidUpdate", _m_InvalidUpdate);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "ContainsPoint", _m_ContainsPoint);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "IntersectsSegment", _m_IntersectsSegment);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetBone", _m_GetBone);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetBoneByDisplay", _m_GetBoneByDisplay);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetSlot", _m_GetSlot);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetSlotByDisplay", _m_GetSlotByDisplay);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetBones", _m_GetBones);
+			Utils.RegisterFunc(L, Utils.METHOD_IDX, "GetSlots", _m_GetSlots);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "flipX", _g_get_flipX);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "flipY", _g_get_flipY);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "cacheFrameRate", _g_get_cacheFrameRate);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "name", _g_get_name);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "armatureData", _g_get_armatureData);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "animation", _g_get_animation);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "proxy", _g_get_proxy);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "eventDispatcher", _g_get_eventDispatcher);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "display", _g_get_display);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "replacedTexture", _g_get_replacedTexture);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "clock", _g_get_clock);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "parent", _g_get_parent);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "inheritAnimation", _g_get_inheritAnimation);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "userData", _g_get_userData);
+			Utils.RegisterFunc(L, Utils.GETTER_IDX, "_armatureData", _g_get__armatureData);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "flipX", _s_set_flipX);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "flipY", _s_set_flipY);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "cacheFrameRate", _s_set_cacheFrameRate);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "replacedTexture", _s_set_replacedTexture);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "clock", _s_set_clock);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "inheritAnimation", _s_set_inheritAnimation);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "userData", _s_set_userData);
+			Utils.RegisterFunc(L, Utils.SETTER_IDX, "_armatureData", _s_set__armatureData);
 			
 			
 			Utils.EndObjectRegister(typeof(DragonBones.Armature), L, translator, null, null,
@@ -195,9 +195,9 @@ namespace XLua.CSObjectWrap
                     if(gen_param_count == 3&& (XLua.LuaDLL.Lua.lua_isnil(L, 2) || XLua.LuaDLL.Lua.lua_type(L, 2) == LuaTypes.LUA_TSTRING)&& XLua.LuaDLL.Lua.lua_type(L, 3) == LuaTypes.LUA_TBOOLEAN) 
                     {
                         string _boneName = XLua.LuaDLL.Lua.lua_tostring(L, 2);
-                        bool _isDragBoneMode = XLua.LuaDLL.Lua.lua_toboolean(L, 3);
+                        bool _updateSlotDisplay = XLua.LuaDLL.Lua.lua_toboolean(L, 3);
                         
-                        gen_to_be_invoked.InvalidUpdate( _boneName, _isDragBoneMode );
+                        gen_to_be_invoked.InvalidUpdate( _boneName, _updateSlotDisplay );
                         
                         
                         

@@ -42,11 +42,9 @@ namespace XLua.CSObjectWrap
 		    // 3, 1 and 1 are the class field, getter and setter counts. They must follow the three
 		    // RegisterObject, one getter and one setter calls below.
 		    Utils.BeginClassRegister(typeof(NetFrameWork.NetSystem), L, __CreateInstance, 3, 1, 1);
-			// These are copied in as values when registering. If the C# constants change, these
-			// literals must be changed to match.
-			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "c_MaxPacketSize", 65535);
-			// This is 64 times c_MaxPacketSize: 65535 * 64 = 4194240.
-			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "c_PacketBufferSize", 4194240);
+			// These are copied in as values when registering.
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "c_MaxPacketSize", NetFrameWork.NetSystem.c_MaxPacketSize);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "c_PacketBufferSize", NetFrameWork.NetSystem.c_PacketBufferSize);
 			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "UnderlyingSystemType", typeof(NetFrameWork.NetSystem));
 			
 			
@@ -139,9 +137,9 @@ namespace XLua.CSObjectWrap
                 int _port  = LuaAPI.xlua_tointeger(L, 3);
                 // Under Lua truthiness, only nil and false map to false. An omitted fourth
                 // argument therefore passes false.
-                bool _b    = LuaAPI.lua_toboolean(L, 4);
+                bool _bForceNoCrypt = LuaAPI.lua_toboolean(L, 4);
 
-				gen_to_be_invoked.Connect(_ip, _port, _b);
+				gen_to_be_invoked.Connect(_ip, _port, _bForceNoCrypt);
 				
 				
                 return 0;

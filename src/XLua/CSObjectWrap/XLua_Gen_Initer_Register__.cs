@@ -17,7 +17,7 @@ namespace XLua.CSObjectWrap
 		    // built before this class's static constructor runs never gets these registrations, so
 		    // that environment falls back to whatever access xLua provides for types with no
 		    // wrapper.
-		    LuaEnv.AddIniter(new Action<LuaEnv, ObjectTranslator>((luaenv, translator) => 
+		    LuaEnv.AddIniter((luaenv, translator) => 
 		    {
 		            // DelayWrapLoader stores the register method against the type and does not
 		            // call it yet. The wrapper's metatable is built the first time a script uses
@@ -25,14 +25,14 @@ namespace XLua.CSObjectWrap
 		            // it only through whatever access xLua provides without a wrapper. Registering
 		            // the same type twice means the later loader takes the place of the earlier
 		            // one.
-		            translator.DelayWrapLoader(typeof(AssetBundleMgr), (System.Action<System.IntPtr>) AssetBundleMgrWrap.__Register);
-		            translator.DelayWrapLoader(typeof(DragonBones.Armature), (System.Action<System.IntPtr>) DragonBonesArmatureWrap.__Register);
-		            translator.DelayWrapLoader(typeof(NetFrameWork.NetSystem), (System.Action<System.IntPtr>) NetFrameWorkNetSystemWrap.__Register);
-		            translator.DelayWrapLoader(typeof(PointerButton), (System.Action<System.IntPtr>) PointerButtonWrap.__Register);
-		            translator.DelayWrapLoader(typeof(CaptureMgr), (System.Action<System.IntPtr>) CaptureMgrWrap.__Register);
-		            translator.DelayWrapLoader(typeof(CaptureTexture), (System.Action<System.IntPtr>) CaptureTextureWrap.__Register);
+		            translator.DelayWrapLoader(typeof(AssetBundleMgr), AssetBundleMgrWrap.__Register);
+		            translator.DelayWrapLoader(typeof(DragonBones.Armature), DragonBonesArmatureWrap.__Register);
+		            translator.DelayWrapLoader(typeof(NetFrameWork.NetSystem), NetFrameWorkNetSystemWrap.__Register);
+		            translator.DelayWrapLoader(typeof(PointerButton), PointerButtonWrap.__Register);
+		            translator.DelayWrapLoader(typeof(CaptureMgr), CaptureMgrWrap.__Register);
+		            translator.DelayWrapLoader(typeof(CaptureTexture), CaptureTextureWrap.__Register);
         }
-		));
+		);
         }
     }
     
