@@ -36,8 +36,7 @@ public class FirstLoader : MonoBehaviour
         //解压文件；包损坏解压失败也要结束等待，不然启动一直卡住
         try
         {
-            Stream ms = new MemoryStream(loaded_file.bytes);
-            SevenZipHelper.UnzipMemory(ms, Application.persistentDataPath);
+            SevenZipHelper.UnzipMemory(new MemoryStream(loaded_file.bytes), Application.persistentDataPath);
         }
         catch (Exception e)
         {
@@ -56,8 +55,7 @@ public class FirstLoader : MonoBehaviour
     IEnumerator Load()
     {
         //在后台线程解压
-        Thread th = new Thread(new ThreadStart(RunInBackground));
-        th.Start();
+        new Thread(RunInBackground).Start();
 
         while (!load_finished)
         {

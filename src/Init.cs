@@ -89,11 +89,11 @@ public class Init : MonoBehaviour
       for (int i = canvas.transform.childCount - 1; i >= 0; i--)
         UnityEngine.Object.Destroy(canvas.transform.GetChild(i).gameObject);
 
-      UnityEngine.Object easyAesItem = AssetBundleMgr.GetAsset("ui/login/logo", null, "main");
-      GameObject easyAesItemObject = UnityEngine.Object.Instantiate(easyAesItem) as GameObject;
-      easyAesItemObject.name = "logo";
-      easyAesItemObject.SetActive(true);
-      easyAesItemObject.transform.SetParent(canvas.transform, false);
+      UnityEngine.Object logoAsset = AssetBundleMgr.GetAsset("ui/login/logo", null, "main");
+      GameObject logoObject = UnityEngine.Object.Instantiate(logoAsset) as GameObject;
+      logoObject.name = "logo";
+      logoObject.SetActive(true);
+      logoObject.transform.SetParent(canvas.transform, false);
     }
     DoInit();//说明这里只执行一次
 

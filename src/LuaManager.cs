@@ -40,15 +40,12 @@ public class LuaManager
 
   byte[] CustomLoader(ref string filePath)
   {
-    string abPath = filePath;
-    TextAsset lua = AssetBundleMgr.GetLuaAsset(abPath) as TextAsset;
+    TextAsset lua = AssetBundleMgr.GetLuaAsset(filePath) as TextAsset;
     if (lua == null) {
       return null;
     }
-    string luaTxt = lua.text;
-    filePath = abPath;
 
-    return Encoding.UTF8.GetBytes(luaTxt);
+    return Encoding.UTF8.GetBytes(lua.text);
   }
 
   public void DoString(string str)
