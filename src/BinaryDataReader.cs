@@ -82,8 +82,7 @@ public class BinaryDataReader
             newbytes[i] = bytes[i];
         }
 
-        string str = utf8.GetString(newbytes);
-        return str;
+        return utf8.GetString(newbytes);
     }
 
 }

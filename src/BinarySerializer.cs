@@ -656,8 +656,7 @@ public class BinarySerializerWriter : ISerializer
 			m_Buffer = new byte[c_iStringLength];
 		}
 
-		char[] chars = str.ToCharArray();
-		int n = UTF8Encoding.UTF8.GetEncoder().GetBytes(chars, 0, str.Length, m_Buffer, 0, false);
+		int n = UTF8Encoding.UTF8.GetEncoder().GetBytes(str.ToCharArray(), 0, str.Length, m_Buffer, 0, false);
 		m_Writer.Write(m_Buffer, 0, n);
 
 		byte tag = 0;

@@ -101,15 +101,15 @@ internal class NetInterface
     private void NotifyNetMessage(ISerializer sr)
     {
         //先读主消息id
-        Byte subMsg = 0;
-        sr.Serialize(ref subMsg);
+        Byte packGroup = 0;
+        sr.Serialize(ref packGroup);
 
-        if (!m_MsgDic.ContainsKey(subMsg))
+        if (!m_MsgDic.ContainsKey(packGroup))
         {
             return;
         }
 
-        this.m_MsgDic[subMsg](subMsg);
+        this.m_MsgDic[packGroup](packGroup);
     }
 
     #region 解析收到的数据

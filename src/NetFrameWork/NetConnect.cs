@@ -57,9 +57,7 @@ namespace NetFrameWork
         public void SetAddress(string ipAddress, int iPort, bool bForceNoCrypt)
         {
             m_IPPort = iPort;
-            bool bool_IPAddress = IPAddress.TryParse(ipAddress, out m_ipAddress);
-
-            if (bool_IPAddress) //如果是直接ip
+            if (IPAddress.TryParse(ipAddress, out m_ipAddress)) //如果是直接ip
             {
                 if (IsInnerIP() || bForceNoCrypt)
                 {
@@ -80,8 +78,7 @@ namespace NetFrameWork
                 {
                     long lt1 = DateTime.UtcNow.ToFileTimeUtc();
                     IPHostEntry hostInfo = Dns.GetHostEntry(ipAddress);
-                    IPAddress[] temp = hostInfo.AddressList;
-                    m_ipAddress = temp[0];
+                    m_ipAddress = hostInfo.AddressList[0];
                     long lt2 = DateTime.UtcNow.ToFileTimeUtc();
 
                     m_Decoder = new CDefNetCryptDecoder();
@@ -128,7 +125,7 @@ namespace NetFrameWork
         {
             bool result = true;
             Debug.Log("===================================NetConnect ReceivePacketSysInfo sysInfo.chDefEncryptMethod:" + sysInfo.chDefEncryptMethod);
-            if (sysInfo.chDefEncryptMethod == 2)
+            if (sysInfo.chDefEncryptMethod == STPkgSysInfo.SOCKET_CRYPT_METHOD_NO)
             {
                 m_Encoder = new CNullCryptEncoder();
             }

@@ -128,8 +128,7 @@ namespace NetFrameWork
 
         public virtual bool SetPublicKey(byte[] key, int iLength)
         {
-            uint value = BitConverter.ToUInt32(key, 0);
-            m_Key.SetKey(value);
+            m_Key.SetKey(BitConverter.ToUInt32(key, 0));
             return true;
         }
         //最大增长倍数

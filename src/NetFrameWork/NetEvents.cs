@@ -26,5 +26,5 @@ namespace NetFrameWork
 
     public delegate Component LOAD_SCRIPT_FUNC(Type type);
 
-    public delegate void ReceiveMessageCallBack(byte subMsg);
+    public delegate void ReceiveMessageCallBack(byte packGroup);
 }

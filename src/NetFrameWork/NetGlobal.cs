@@ -56,8 +56,7 @@ namespace NetFrameWork
 
         public static void StringToUTF8ByteBuff(string str, byte[] buff)
         {
-            char[] strToChars = str.ToCharArray(); 
-            int i = Encoding.UTF8.GetEncoder().GetBytes(strToChars, 0, str.Length, buff, 0, false);
+            Encoding.UTF8.GetEncoder().GetBytes(str.ToCharArray(), 0, str.Length, buff, 0, false);
         }
 
         public static string ReadCharArray(ISerializer sr, int len)

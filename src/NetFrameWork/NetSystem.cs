@@ -99,7 +99,7 @@ namespace NetFrameWork
 
         public void RecieveLocalData(byte[] bytes)
         {
-            ISerializer ser = (ISerializer)new BinarySerializerReader(new BinaryReader(new MemoryStream(bytes)));
+            ISerializer ser = new BinarySerializerReader(new BinaryReader(new MemoryStream(bytes)));
             if (m_ReceiveData != null)
             {
                 m_ReceiveData(ser);

@@ -22,8 +22,7 @@ namespace NetFrameWork
         /// <returns></returns>
         public WeChatPayInfo GetPayInfo(string data)
         {
-            WeChatPayInfo login = JsonUtility.FromJson<WeChatPayInfo>(data);
-            return login;
+            return JsonUtility.FromJson<WeChatPayInfo>(data);
         }
         /// <summary>
         /// On failure the callback gets the error text in place of the body, so the bool must be
@@ -79,8 +78,7 @@ namespace NetFrameWork
         /// <returns></returns>
         public WeChatLogin GetLogin(string data)
         {
-            WeChatLogin login = JsonUtility.FromJson<WeChatLogin>(data);
-            return login;
+            return JsonUtility.FromJson<WeChatLogin>(data);
         }
         /// <summary>
         /// Always returns true; the real outcome arrives only through the callback, one or more
@@ -125,9 +123,9 @@ namespace NetFrameWork
             {
                 // Plays the clip right away and reports its length in seconds; on failure the
                 // length is 0.
-                AudioClip m_curClip = GetAudioClip(getData);
-                RecordMgr.playRecord(m_curClip);
-                callback(true, tag, m_curClip.length);
+                AudioClip clip = GetAudioClip(getData);
+                RecordMgr.playRecord(clip);
+                callback(true, tag, clip.length);
             }
             else
             {
