@@ -181,8 +181,7 @@ public class AssetBundleMgr
         // A null asset name loads the first asset in the bundle, so this bundle is expected to
         // hold only the dependency text.
         TextAsset t = LoadAsset(bundle, null) as TextAsset;
-        string text = t.text;
-        LoadModuleDependencyInfoByText(text);
+        LoadModuleDependencyInfoByText(t.text);
 
         bundle.Unload(true);
     }
@@ -199,9 +198,9 @@ public class AssetBundleMgr
         foreach (string line in all)
         {
             if (string.IsNullOrEmpty(line)) continue;
-            string[] file = line.Split(':');
-            string key = file[0].Trim();
-            string[] infos = file[1].Trim().Split('|');
+            string[] fields = line.Split(':');
+            string key = fields[0].Trim();
+            string[] infos = fields[1].Trim().Split('|');
             // Each line is "module: dep1|dep2". A line with no colon, or a module named twice,
             // throws.
             moduleDependency.Add(key, infos);
@@ -253,7 +252,7 @@ public class AssetBundleMgr
                 // A dependency is kept while any module still owned lists it. The module being
                 // removed was already taken out of ownedModules, so its own listing does not
                 // count. The default module is always kept, as in RemoveModule.
-                bool can_remove = false;
+                bool still_needed = false;
                 foreach (string j in ownedModules)
                 {
                     if (moduleDependency.ContainsKey(j))
@@ -263,13 +262,13 @@ public class AssetBundleMgr
                         {
                             if (child_module == i)
                             {
-                                can_remove = true;
+                                still_needed = true;
                             }
                         }
 
                     }
                 }
-                if (!can_remove && i != DefaultModule)
+                if (!still_needed && i != DefaultModule)
                 {
                     ownedModules.Remove(i);
 
@@ -349,9 +348,7 @@ public class AssetBundleMgr
                 }
                 else
                 {
-                    AssetBundle tmpBundle = LoadAssetBundle(i);
-                    LoadedAssetBundle lb = new LoadedAssetBundle(tmpBundle);
-                    loadedAssetBundles.Add(i, lb);
+                    loadedAssetBundles.Add(i, new LoadedAssetBundle(LoadAssetBundle(i)));
                 }
             }
         }
@@ -359,8 +356,7 @@ public class AssetBundleMgr
         if (loadedAssetBundles.ContainsKey(paramName))
         {
             loadedAssetBundles[paramName].dependenceCount = loadedAssetBundles[paramName].dependenceCount + 1;
-            AssetBundle assetBundleInMap = loadedAssetBundles[paramName].assetBundle;
-            return LoadAsset(assetBundleInMap, assetName);
+            return LoadAsset(loadedAssetBundles[paramName].assetBundle, assetName);
         }
 
         AssetBundle assetBundle = LoadAssetBundle(paramName);
@@ -369,11 +365,9 @@ public class AssetBundleMgr
             return null;
         }
 
-        LoadedAssetBundle loadedAssetBundle = new LoadedAssetBundle(assetBundle);
-        loadedAssetBundles.Add(paramName, loadedAssetBundle);
+        loadedAssetBundles.Add(paramName, new LoadedAssetBundle(assetBundle));
 
-        AssetBundle assetBundleInMap2 = loadedAssetBundles[paramName].assetBundle;
-        return LoadAsset(assetBundleInMap2, assetName);
+        return LoadAsset(assetBundle, assetName);
     }
 
     static public UnityEngine.Object GetLuaAsset(string paramName)
@@ -389,8 +383,7 @@ public class AssetBundleMgr
         if (loadedAssetBundles.ContainsKey(paramName))
         {
             loadedAssetBundles[paramName].dependenceCount = loadedAssetBundles[paramName].dependenceCount + 1;
-            AssetBundle assetBundleInMap = loadedAssetBundles[paramName].assetBundle;
-            return LoadAsset(assetBundleInMap, null);
+            return LoadAsset(loadedAssetBundles[paramName].assetBundle, null);
         }
 
         AssetBundle assetBundle = LoadAssetBundle(paramName);
@@ -399,11 +392,9 @@ public class AssetBundleMgr
             return null;
         }
 
-        LoadedAssetBundle loadedAssetBundle = new LoadedAssetBundle(assetBundle);
-        loadedAssetBundles.Add(paramName, loadedAssetBundle);
+        loadedAssetBundles.Add(paramName, new LoadedAssetBundle(assetBundle));
 
-        AssetBundle assetBundleInMap2 = loadedAssetBundles[paramName].assetBundle;
-        return LoadAsset(assetBundleInMap2, null);
+        return LoadAsset(assetBundle, null);
     }
 
     static public void UnLoadLuaAsset(string paramName, string moduleName = null)
@@ -476,13 +467,13 @@ public class AssetBundleMgr
 
     public static AssetBundle LoadAssetBundle(string bundleName)
     {
-        string folder = AssetBundleUtility.GetAssetBundleFolder() + "/" + bundleName.ToLower();
+        string persistentPath = AssetBundleUtility.GetAssetBundleFolder() + "/" + bundleName.ToLower();
 
-        if (File.Exists(folder))
+        if (File.Exists(persistentPath))
         {
             // The persistent folder is checked first so that downloaded updates override the
             // bundles shipped with the app.
-            return AssetBundle.LoadFromMemory(DESEncrypt.DesDecrypt(File.ReadAllBytes(folder)));
+            return AssetBundle.LoadFromMemory(DESEncrypt.DesDecrypt(File.ReadAllBytes(persistentPath)));
         }
         else
         {

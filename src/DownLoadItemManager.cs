@@ -16,7 +16,7 @@ internal class DownLoadItemManager
 
     private static GameObject go = new GameObject("download_item");
     //正在下载的资源。
-    private Dictionary<string, DownloadItem> m_download_flag = new Dictionary<string, DownloadItem>();
+    private Dictionary<string, DownloadItem> m_downloading_dic = new Dictionary<string, DownloadItem>();
     //正在等待下载的资源
     private List<stWaitData> m_wait_list = new List<stWaitData>();
     //同时下载的上线
@@ -51,49 +51,49 @@ internal class DownLoadItemManager
         if (Init.is_updating)
         {
             string url = string.Empty;
-            List<string> l = new List<string>();
+            List<string> stopped_urls = new List<string>();
             //处理下载流
-            foreach (WebRequestDownloadItem item in m_download_flag.Values)
+            foreach (WebRequestDownloadItem item in m_downloading_dic.Values)
             {
                 url = item.GetUrl();
                 if (m_updateflag_dic.ContainsKey(url) && m_updateflag_dic[url])
                 {
                     item.StopDownload();
-                    l.Add(url);
+                    stopped_urls.Add(url);
                 }
             }
-            if(l.Count > 0)
+            if(stopped_urls.Count > 0)
             {
-                for(int i = 0; i < l.Count; ++i)
+                for(int i = 0; i < stopped_urls.Count; ++i)
                 {
-                    GameObject.Destroy(m_download_flag[l[i]]);
-                    m_download_flag.Remove(l[i]);
-                    m_updateflag_dic.Remove(l[i]);
+                    GameObject.Destroy(m_downloading_dic[stopped_urls[i]]);
+                    m_downloading_dic.Remove(stopped_urls[i]);
+                    m_updateflag_dic.Remove(stopped_urls[i]);
                 }               
             }
             //处理等待下载的流
-            int index = 0;
+            int removed_waits = 0;
             if(m_wait_list.Count > 0)
             {
-                index = 0;
+                removed_waits = 0;
                 for(int i = m_wait_list.Count - 1; i >= 0; --i)
                 {
                     if(m_wait_list[i].update_flag)
                     {
                         m_wait_list.Remove(m_wait_list[i]);
-                        index++;
+                        removed_waits++;
                     }
                 }
             }
             //空出的位置给等待列表中不在下载中的
             int next;
-            while (m_download_flag.Count < MAX_DOWN_LIMIT && (next = m_wait_list.FindIndex(w => !isDown(w.url))) >= 0)
+            while (m_downloading_dic.Count < MAX_DOWN_LIMIT && (next = m_wait_list.FindIndex(w => !isDown(w.url))) >= 0)
             {
                 stWaitData item = m_wait_list[next];
                 m_wait_list.RemoveAt(next);
                 DownloadItem(item.url, item.callBack, item.path, true, false, item.update_flag);
             }
-            Debug.Log("清理了" + l.Count + "个下载任务  " + index + "个等待下载任务");
+            Debug.Log("清理了" + stopped_urls.Count + "个下载任务  " + removed_waits + "个等待下载任务");
             return true;
         }
         return false;
@@ -109,11 +109,11 @@ internal class DownLoadItemManager
     /// </summary>
     public void DownloadFinish(string url, string path, int finish_flag, byte[] bytes = null, Action<string, int, bool, byte[]> callback = null)
     {
-        if (m_download_flag.ContainsKey(url))
+        if (m_downloading_dic.ContainsKey(url))
         {
-            GameObject.Destroy(m_download_flag[url]);
+            GameObject.Destroy(m_downloading_dic[url]);
         }
-        m_download_flag.Remove(url);
+        m_downloading_dic.Remove(url);
         m_updateflag_dic.Remove(url);
 
         //正常下载并且需要存储到内存的资源
@@ -129,12 +129,12 @@ internal class DownLoadItemManager
         //释放一个正在下载的空间给等待列表中第一个不在下载中的，没有空出的位置则不取
 
         int index = m_wait_list.FindIndex(w => !isDown(w.url));
-        if (index >= 0 && m_download_flag.Count < MAX_DOWN_LIMIT)
+        if (index >= 0 && m_downloading_dic.Count < MAX_DOWN_LIMIT)
         {
             stWaitData item = m_wait_list[index];
             WebRequestDownloadItem webitem = go.AddComponent<WebRequestDownloadItem>();
             webitem.Init(item.url, item.path);
-            m_download_flag.Add(item.url, webitem);
+            m_downloading_dic.Add(item.url, webitem);
             m_updateflag_dic.Add(item.url, item.update_flag);
             webitem.StartDownload(item.callBack);
             m_wait_list.Remove(item);
@@ -145,7 +145,7 @@ internal class DownLoadItemManager
     /// </summary>
     public bool isDown(string url)
     {
-        return m_download_flag.ContainsKey(url);
+        return m_downloading_dic.ContainsKey(url);
     }
 
     public struct stWaitData
@@ -206,11 +206,11 @@ internal class DownLoadItemManager
             path = string.Empty;
         }
 
-        if (m_download_flag.Count < MAX_DOWN_LIMIT)
+        if (m_downloading_dic.Count < MAX_DOWN_LIMIT)
         {
             WebRequestDownloadItem item = go.AddComponent<WebRequestDownloadItem>();
             item.Init(url, path);
-            m_download_flag.Add(url, item);
+            m_downloading_dic.Add(url, item);
             m_updateflag_dic.Add(url, update_flag);
             item.StartDownload(callBack);
         }

@@ -336,16 +336,16 @@ public class FileUpdateMgr : IDisposable
 
     private uint ReadLocalVersion()
     {
-        string outFilePathInfo2 = Application.persistentDataPath + "/version.txt";
-        string localVersionStr = File.ReadAllText(outFilePathInfo2).Trim();
+        string outFilePathInfo = Application.persistentDataPath + "/version.txt";
+        string localVersionStr = File.ReadAllText(outFilePathInfo).Trim();
         uint localVersion = uint.Parse(localVersionStr);
         return localVersion;
     }
 
     private void WriteLocalVersion()
     {
-        string outFilePathInfo2 = Application.persistentDataPath + "/version.txt";
-        File.WriteAllText(outFilePathInfo2, server_version.ToString());
+        string outFilePathInfo = Application.persistentDataPath + "/version.txt";
+        File.WriteAllText(outFilePathInfo, server_version.ToString());
     }
 
     /// <summary>

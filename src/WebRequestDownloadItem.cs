@@ -62,10 +62,10 @@ public class WebRequestDownloadItem : DownloadItem
             byte[] data = m_webRequest.downloadHandler.data;
             if (!string.IsNullOrEmpty(m_savePath))
             {
-                string m_curMd5 = AssetBundleUtility.GetMd5ByUrl(m_srcUrl);
+                string urlMd5 = AssetBundleUtility.GetMd5ByUrl(m_srcUrl);
                 // The file name comes from the URL hash, not the URL text, so query strings cannot
                 // produce invalid paths.
-                m_saveFilePath = string.Format("{0}/{1}", m_savePath, m_curMd5);
+                m_saveFilePath = string.Format("{0}/{1}", m_savePath, urlMd5);
                 FileTool.CreatFile(m_saveFilePath, data);
             }            
             DownLoadItemManager.Instance.DownloadFinish(m_srcUrl, m_savePath, finish_flag, data, callback);
