@@ -11,19 +11,19 @@ public class AnsycImage : Image
 	public bool done = false;	
 	public bool is_loading = false;
 	string path;
-	string m_szNextString = string.Empty;
+	string m_szNextPath = string.Empty;
 	// 上次加载出的精灵，换图时连同贴图一起销毁
 	Sprite m_loadedSprite;
 
 	// 缓存二进制数据
-	static  Dictionary<string, byte[]>  kv =  new Dictionary<string , byte[]>();
+	static  Dictionary<string, byte[]>  cache =  new Dictionary<string , byte[]>();
 
 	// 清理缓存
 	public static void  ClearCache (int count)
 	{
-		if  (count < kv.Count)
+		if  (count < cache.Count)
 		{
-			kv.Clear();
+			cache.Clear();
 		}
 	}
 
@@ -42,7 +42,7 @@ public class AnsycImage : Image
 		{
 			// A finished download for a path that another instance has already cached is shown
 			// from the cached bytes, so the same path is never added to the cache twice.
-			if (kv.ContainsKey(path))
+			if (cache.ContainsKey(path))
 			{
 				LoadFromCache(path);
 				yield break;
@@ -55,7 +55,7 @@ public class AnsycImage : Image
 			// URLs carrying "?v=" are shown but never cached, so each versioned request is
 			// downloaded again.
 			if (www.url.Contains("?v=") == false)
-				kv.Add(path, www.bytes);
+				cache.Add(path, www.bytes);
             done = true;
 			Destroy(tmpTex);
 			LuaManager.SendEventToLua("EVENT_ANSYC_IMAGE_LOADED", path, false);			
@@ -64,9 +64,9 @@ public class AnsycImage : Image
         {
             // When the final URL differs from the requested path, the bytes are only cached under
             // the final URL and no sprite is set.
-            if (!kv.ContainsKey(www.url))
+            if (!cache.ContainsKey(www.url))
             {
-                kv.Add(www.url, www.bytes);
+                cache.Add(www.url, www.bytes);
 				LuaManager.SendEventToLua("EVENT_ANSYC_IMAGE_CACHED", www.url);
             }
         }
@@ -81,7 +81,7 @@ public class AnsycImage : Image
 		// one; it starts when the current download reports back.
 		if (is_loading)
 		{
-			m_szNextString = path;
+			m_szNextPath = path;
 		}
 		else
 		{
@@ -113,7 +113,7 @@ public class AnsycImage : Image
 		// The 96x96 size is only a placeholder, because LoadImage resizes the texture to the
 		// decoded image.
 		Texture2D texture = new Texture2D(96, 96, TextureFormat.ARGB32, false);
-		texture.LoadImage(kv[path]);
+		texture.LoadImage(cache[path]);
 		if (m_loadedSprite != null) { Destroy(m_loadedSprite.texture); Destroy(m_loadedSprite); }
 		sprite = m_loadedSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 		done = true;
@@ -130,10 +130,10 @@ public class AnsycImage : Image
 
 		// A queued path replaces this result: the downloaded bytes are dropped and the newer load
 		// starts instead.
-		if (m_szNextString != string.Empty)
+		if (m_szNextPath != string.Empty)
 		{
-			string tmp = m_szNextString;
-			m_szNextString = string.Empty;
+			string tmp = m_szNextPath;
+			m_szNextPath = string.Empty;
 			StartLoadUrl(tmp);
 			return;
 		}

@@ -191,16 +191,16 @@ public class RecordMgr
     byte[] subChunk1 = System.BitConverter.GetBytes(16);       //Wav文件头大小，数值大小一般为16
     stream.Write(subChunk1, 0, 4);
 
-    UInt16 one = 1; //PCM量化格式码
+    UInt16 pcmFormat = 1; //PCM量化格式码
 
-    byte[] audioFormat = System.BitConverter.GetBytes(one);
+    byte[] audioFormat = System.BitConverter.GetBytes(pcmFormat);
     stream.Write(audioFormat, 0, 2);
 
     byte[] numChannels = System.BitConverter.GetBytes(clip.channels);
     stream.Write(numChannels, 0, 2);
 
-    byte[] sampleRat = System.BitConverter.GetBytes(clip.frequency);
-    stream.Write(sampleRat, 0, 4);
+    byte[] sampleRate = System.BitConverter.GetBytes(clip.frequency);
+    stream.Write(sampleRate, 0, 4);
 
     byte[] byteRate = System.BitConverter.GetBytes(clip.frequency * clip.channels * 2); // sampleRate * bytesPerSample*number of channels
     stream.Write(byteRate, 0, 4);
@@ -269,12 +269,12 @@ public class RecordMgr
       SevenZip.CoderPropID.EndMarker
     };
     object[] properties = {
-      (Int32)(dictionary),
-      (Int32)(posStateBits),
-      (Int32)(litContextBits),
-      (Int32)(litPosBits),
-      (Int32)(algorithm),
-      (Int32)(numFastBytes),
+      dictionary,
+      posStateBits,
+      litContextBits,
+      litPosBits,
+      algorithm,
+      numFastBytes,
       mf,
       eos
     };

@@ -26,7 +26,7 @@ public struct RectInt
     {
         // Each edge is floored on its own, so the size can shrink. x from 0.5 to 1.5 gives Left 0,
         // Right 1 and width 1, and -0.5 floors to -1.
-        Left = (int)Mathf.FloorToInt(rc.xMin); Top = (int)Mathf.FloorToInt(rc.yMin); Right = (int)Mathf.FloorToInt(rc.xMax); Bottom = (int)Mathf.FloorToInt(rc.yMax);
+        Left = Mathf.FloorToInt(rc.xMin); Top = Mathf.FloorToInt(rc.yMin); Right = Mathf.FloorToInt(rc.xMax); Bottom = Mathf.FloorToInt(rc.yMax);
     }
     public RectInt(Vector2Int InMin, Vector2Int InMax)
     {
@@ -208,11 +208,11 @@ public struct RectInt
         System.Collections.Generic.List<int> splitStrPos = StringUtility.Split(str, 0, str.Length, ',');
         if (5 == splitStrPos.Count)
         {
-            int x = StringUtility.ToInt(str, splitStrPos[0] + 1, splitStrPos[1]);
-            int y = StringUtility.ToInt(str, splitStrPos[1] + 1, splitStrPos[2]);
-            int z = StringUtility.ToInt(str, splitStrPos[2] + 1, splitStrPos[3]);
-            int w = StringUtility.ToInt(str, splitStrPos[3] + 1, splitStrPos[4]);
-            return new RectInt(x, y, z, w);
+            int left = StringUtility.ToInt(str, splitStrPos[0] + 1, splitStrPos[1]);
+            int top = StringUtility.ToInt(str, splitStrPos[1] + 1, splitStrPos[2]);
+            int right = StringUtility.ToInt(str, splitStrPos[2] + 1, splitStrPos[3]);
+            int bottom = StringUtility.ToInt(str, splitStrPos[3] + 1, splitStrPos[4]);
+            return new RectInt(left, top, right, bottom);
         }
         else
         {

@@ -365,25 +365,25 @@ public class StringUtility
         int iPos1 = SkipSpaceChar(p, iBegin, iEnd);
         int iPos2 = iEnd;
         // 一个"   一个'
-        int keptSignCount = 0;
+        int iQuoteMark = 0;
 
         for (int i = iPos1; i < iEnd; i++)
         {
             if (p[i] == '"')
             {
-                if ((keptSignCount & 0x00000001) == 0)
-                    keptSignCount++;
+                if ((iQuoteMark & 0x00000001) == 0)
+                    iQuoteMark++;
                 else
-                    keptSignCount--;
+                    iQuoteMark--;
             }
             else if (p[i] == '\'')
             {
-                if ((keptSignCount & 0x00000002) == 0)
-                    keptSignCount += 2;
+                if ((iQuoteMark & 0x00000002) == 0)
+                    iQuoteMark += 2;
                 else
-                    keptSignCount -= 2;
+                    iQuoteMark -= 2;
             }
-            else if (keptSignCount == 0)
+            else if (iQuoteMark == 0)
             {
                 if (p[i] == charTag || IsSpaceChar(p[i]))
                 {
@@ -394,25 +394,25 @@ public class StringUtility
         }
         if (iPos2 == iEnd || p[iPos2] != charTag)
         {
-            keptSignCount = 0;
+            iQuoteMark = 0;
             for (int i = iPos2; i < iEnd; i++)
             {
                 if (p[i] == '"')
                 {
-                    if ((keptSignCount & 0x00000001) == 0)
-                        keptSignCount++;
+                    if ((iQuoteMark & 0x00000001) == 0)
+                        iQuoteMark++;
                     else
-                        keptSignCount--;
+                        iQuoteMark--;
 
                 }
                 else if (p[i] == '\'')
                 {
-                    if ((keptSignCount & 0x00000002) == 0)
-                        keptSignCount += 2;
+                    if ((iQuoteMark & 0x00000002) == 0)
+                        iQuoteMark += 2;
                     else
-                        keptSignCount -= 2;
+                        iQuoteMark -= 2;
                 }
-                else if (keptSignCount == 0)
+                else if (iQuoteMark == 0)
                 {
                     if (p[i] == charTag)
                     {
@@ -453,12 +453,12 @@ public class StringUtility
         // itself is returned.
         int iCopyStart = 0;
 
-        bool bKeptMark = false;
-        bool bComMark = false;
-        int iMark = 0;
+        bool bLineComment = false;
+        bool bBlockComment = false;
+        int iQuoteMark = 0;
         for (int i = 0; i < strSource.Length; ++i)
         {
-            if (bComMark)
+            if (bBlockComment)
             {
                 if (strSource[i] == '*')
                 {
@@ -466,14 +466,14 @@ public class StringUtility
                     {
                         ++i;
                         {
-                            bComMark = false;
+                            bBlockComment = false;
                             iCopyStart = i + 1;
                         }
                     }
                 }
                 continue;
             }
-            else if (bKeptMark)
+            else if (bLineComment)
             {
                 if ((strSource[i] == '\r') || (strSource[i] == '\n'))
                 {
@@ -484,28 +484,28 @@ public class StringUtility
                             ++i;
                     }
                     iCopyStart = i + 1;
-                    bKeptMark = false;
+                    bLineComment = false;
                 }
                 continue;
             }
             // 若遇到单双引号，不去除注释
             if (strSource[i] == '"')
             {
-                if ((iMark & 0x00000001) == 0)
-                    iMark++;
+                if ((iQuoteMark & 0x00000001) == 0)
+                    iQuoteMark++;
                 else
-                    iMark--;
+                    iQuoteMark--;
                 continue;
             }
             else if (strSource[i] == '\'')
             {
-                if ((iMark & 0x00000002) == 0)
-                    iMark += 2;
+                if ((iQuoteMark & 0x00000002) == 0)
+                    iQuoteMark += 2;
                 else
-                    iMark -= 2;
+                    iQuoteMark -= 2;
                 continue;
             }
-            else if (iMark == 0)
+            else if (iQuoteMark == 0)
             {
                 if (strSource[i] == '/')
                 {
@@ -524,12 +524,12 @@ public class StringUtility
                         if (strSource[i] == '/')
                         {
                             // 这是尊行注释
-                            bKeptMark = true;
+                            bLineComment = true;
                         }
                         else
                         {
                             // 这是一段段注释
-                            bComMark = true;
+                            bBlockComment = true;
                         }
                     }
                 }
@@ -537,10 +537,10 @@ public class StringUtility
         }
 
         // 如果没有发现注释则是返回原来的字符串
-        if (iCopyStart == 0 && !bKeptMark)
+        if (iCopyStart == 0 && !bLineComment)
             return strSource;
 
-        if (!bKeptMark && !bComMark && iCopyStart <= strSource.Length)
+        if (!bLineComment && !bBlockComment && iCopyStart <= strSource.Length)
         {
             pDest.Append(strSource.Substring(iCopyStart, strSource.Length - iCopyStart));
         }
