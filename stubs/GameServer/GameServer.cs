@@ -78,7 +78,7 @@ public class GameServer
       NetworkStream stream = client.GetStream();
       // The client's system info: 20 bytes, no length.
       STPkgSysInfo info = new STPkgSysInfo();
-      byte[] data = new byte[65535];
+      byte[] data = new byte[NetSystem.c_MaxPacketSize];
       MemoryStream ms = new MemoryStream(data);
       ISerializer reader = new BinarySerializerReader(new BinaryReader(ms));
       stream.ReadExactly(data, 0, info.chLen);
